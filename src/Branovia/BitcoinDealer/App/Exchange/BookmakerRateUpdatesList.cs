@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+using System.Linq;
+using Branovia.BitcoinDealer.App.Bookmaker;
+using Branovia.BitcoinDealer.App.Currencies;
+using Branovia.BitcoinDealer.App.DataSaving;
+using Branovia.BitcoinDealer.App.Exchange;
+using Branovia.BitcoinDealer.Library;
+using Branovia.BitcoinDealer.Library.View;
+using UnityEngine;
+
+namespace Branovia.BitcoinDealer.App.Exchange
+{
+    public class BookmakerRateUpdatesList : MonoBehaviour, ListView.IListAdapter
+    {
+        private const int MaxItemsCount = 4;
+        [SerializeField] private Currency _currency;
+        [SerializeField] private ListView _listView;
+        
+        private List<RateChange> _rateUpdates = new List<RateChange>();
+
+        private void OnEnable()
+        {
+            Messenger.AddListener("MessengerKeys_currency_rates_changed", UpdateItems);
+        }
+
+        private void Start()
+        {
+            _listView.SetAdapter(this);
+            UpdateItems();
+        }
+
+        private void OnDisable()
+        {
+            Messenger.RemoveListener("MessengerKeys_currency_rates_changed", UpdateItems);
+        }
+
+        private void UpdateItems()
+        {
+            _rateUpdates.Clear();
+            _rateUpdates.AddRange(
+                BitcoinStaticContainer.GameOptions.RateChanges.Where(ru => ru.Currency == _currency));
+            _listView.OnItemsChanged();
+        }
+
+        public int GetItemsCount()
+        {
+            return MaxItemsCount;
+        }
+
+        public void SetupView(int i, GameObject itemObject)
+        {
+            var view = itemObject.GetComponent<BookmakerRateUpdateView>();
+            if (i < _rateUpdates.Count)
+            {
+                view.Setup(_rateUpdates[i]);
+            }
+            else
+            {
+                view.Setup(null);
+            }
+        }
+    }
+}
