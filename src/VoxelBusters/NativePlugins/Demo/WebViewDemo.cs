@@ -4,9 +4,6 @@
  */
 using UnityEngine;
 using VoxelBusters.NativePlugins;
-using VoxelBusters.NativePlugins.Internal;
-using UI     = VoxelBusters.NativePlugins.UI;
-using Common = VoxelBusters.NativePlugins.Common;
 
 namespace VoxelBusters.NativePlugins.Demo
 {

@@ -1,11 +1,9 @@
 using System;
 using Branovia.BitcoinDealer.App.Currencies;
-using Branovia.BitcoinDealer.App.Dealers;
 using Branovia.BitcoinDealer.App.Exchange;
 using Branovia.BitcoinDealer.Library;
 using Branovia.BitcoinDealer.Library.View;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 namespace Branovia.BitcoinDealer.App.Bookmaker

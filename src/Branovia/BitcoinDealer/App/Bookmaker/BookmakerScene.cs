@@ -2,7 +2,6 @@ using Branovia.BitcoinDealer.App.Currencies;
 using Branovia.BitcoinDealer.App.DataSaving;
 using Branovia.BitcoinDealer.Library;
 using Branovia.BitcoinDealer.Library.Common;
-using Branovia.BitcoinDealer.Library.Scenes;
 using Branovia.BitcoinDealer.Library.View;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,12 +1,9 @@
 using Branovia.BitcoinDealer.Library.Common;
 using Branovia.BitcoinDealer.Library.View;
 using System;
-using Branovia.BitcoinDealer.App.Building;
 using Branovia.BitcoinDealer.App.Currencies;
 using Branovia.BitcoinDealer.App.DataSaving;
-using Branovia.BitcoinDealer.App.Dealers;
 using Branovia.BitcoinDealer.App.Exchange;
-using Branovia.BitcoinDealer.App.Farms;
 using Branovia.BitcoinDealer.App.Map;
 using Branovia.BitcoinDealer.Library;
 using UnityEngine;

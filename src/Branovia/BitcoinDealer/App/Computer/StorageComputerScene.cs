@@ -1,6 +1,5 @@
 using System;
 using Branovia.BitcoinDealer.App.Map;
-using Branovia.BitcoinDealer.App.Market;
 using Branovia.BitcoinDealer.App.Stats;
 using Branovia.BitcoinDealer.Library.Dialogs;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Branovia.BitcoinDealer.Library.Collections;
-using BitcoinDealerTools.Scripts.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -9,8 +9,6 @@ using Branovia.BitcoinDealer.Library.Common;
 using Branovia.BitcoinDealer.Library.Dialogs;
 using Branovia.BitcoinDealer.Library.View;
 using UnityEngine.UI;
-using UnityEngine.U2D;
-using Branovia.BitcoinDealer.Library.Assistant;
 
 namespace Branovia.BitcoinDealer.App.Farming
 {

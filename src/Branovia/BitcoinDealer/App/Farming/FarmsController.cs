@@ -10,7 +10,6 @@ using Branovia.BitcoinDealer.App.Tasks;
 using Branovia.BitcoinDealer.Library;
 using Branovia.BitcoinDealer.Library.Common;
 using Branovia.BitcoinDealer.Library.Utils;
-using BitcoinDealerTools.Scripts.Extensions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

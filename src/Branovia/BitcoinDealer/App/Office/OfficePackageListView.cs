@@ -12,7 +12,6 @@ using Branovia.BitcoinDealer.App.Shop;
 using Branovia.BitcoinDealer.Library.Common;
 using Branovia.BitcoinDealer.Library.Dialogs;
 using Branovia.BitcoinDealer.Library.View;
-using Branovia.BitcoinDealer.Library.View.Shining;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

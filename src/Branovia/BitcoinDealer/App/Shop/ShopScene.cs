@@ -52,7 +52,7 @@ namespace Branovia.BitcoinDealer.App.Shop
             foreach (var farmView in _farmViews)
             {
                 var farmType = ShopUtils.GetFarmType(farmView.ShopSlot, lockedFarmTypes);
-                if (farmType != FarmType.Undefined)
+                if (farmType != FarmType.None)
                 {
                     InventoryFarm farm = ShopUtils.CreateNewFarm(farmType);
                     farm.SetNormalDuration(true);

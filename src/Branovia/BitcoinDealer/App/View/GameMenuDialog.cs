@@ -8,8 +8,6 @@
  */
 namespace Branovia.BitcoinDealer.App.View
 {
-	using Branovia.BitcoinDealer.App.BuildingPark;
-	using Branovia.BitcoinDealer.App.Observers;
 	using Branovia.BitcoinDealer.App.PremShop;
 	using Branovia.BitcoinDealer.App.Shop;
 	using Branovia.BitcoinDealer.App.Storage;

@@ -62,7 +62,7 @@ namespace Branovia.BitcoinDealer.Library.View
             set { _local = value; }
         }
 
-        public void Rotate(Vector3 start, Vector3 dest, OnComplete onComplete)
+        public void Rotate(Vector3 start, Vector3 dest, OnComplete onComplete = null)
         {
             Rotate(start, Vector3.negativeInfinity, dest, onComplete);
         }
