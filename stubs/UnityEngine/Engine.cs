@@ -50,6 +50,8 @@ namespace UnityEngine
         /// <summary>Forgets every object and all engine state (for tests).</summary>
         public static void Reset()
         {
+            foreach (var root in Roots.ToList())
+                DestroyNow(root);
             Roots.Clear();
             Coroutines.Clear();
             Invocations.Clear();
