@@ -126,6 +126,13 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return (T) (object) GetComponent(typeof(T)); }
 
+        /// <summary>Finds a component without the blank object's adding (for the host).</summary>
+        public bool TryGetComponent<T>(out T component)
+        {
+            component = _components.Where(c => !c._destroyed).OfType<T>().FirstOrDefault();
+            return component != null;
+        }
+
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();

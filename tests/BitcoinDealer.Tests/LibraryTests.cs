@@ -2,6 +2,8 @@ using Branovia.BitcoinDealer.Library.Data;
 using net.branovia.miner.Helpers;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace BitcoinDealer.Tests
 {
     public class LibraryTests

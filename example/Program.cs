@@ -1,0 +1,54 @@
+/*
+ * The start: does the host program's part of Unity. Loads the first scene through the scene table,
+ * runs the frame loop in real time and reads commands from standard input, one a line.
+ */
+using System;
+using System.Diagnostics;
+using System.Threading;
+using System.Threading.Tasks;
+using UnityEngine;
+
+namespace BitcoinDealer.Example
+{
+    public static class Program
+    {
+        private const float FrameTime = 1f / 30f;
+
+        public static int Main(string[] args)
+        {
+            SceneTable.Install();
+            StandIn.LoadSceneNow(args.Length > 0 ? args[0] : "HomeScene");
+            Console.WriteLine("Scene " + StandIn.ActiveScene.name + " loaded. Commands: show, click PATH, drag PATH DX, wait SECONDS, back, focus on|off, quit");
+            var clock = Stopwatch.StartNew();
+            Task<string> input = Task.Run(Console.ReadLine);
+            while (!StandIn.QuitRequested)
+            {
+                if (input.IsCompleted)
+                {
+                    string line = input.Result;
+                    if (line == null)
+                        break;
+                    foreach (var output in Host.Execute(line))
+                        Console.WriteLine(output);
+                    input = Task.Run(Console.ReadLine);
+                    continue;
+                }
+                RunRealTime(clock);
+                Thread.Sleep(10);
+            }
+            Application.Quit();
+            return 0;
+        }
+
+        private static double _lastFrame;
+
+        internal static void RunRealTime(Stopwatch clock)
+        {
+            double now = clock.Elapsed.TotalSeconds;
+            if (now - _lastFrame < FrameTime)
+                return;
+            StandIn.Step((float) Math.Min(now - _lastFrame, 0.25));
+            _lastFrame = now;
+        }
+    }
+}
