@@ -12,8 +12,6 @@ using UnityEngine;
 using Xunit;
 using Where = Branovia.BitcoinDealer.Library.Collections.Tuple<string, object>;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace BitcoinDealer.Tests
 {
     /// <summary>
