@@ -16,6 +16,7 @@ using Branovia.BitcoinDealer.App.Map;
 using Branovia.BitcoinDealer.App.Office;
 using Branovia.BitcoinDealer.App.PremShop;
 using Branovia.BitcoinDealer.App.Shop;
+using Branovia.BitcoinDealer.App.Tasks;
 using Branovia.BitcoinDealer.Library.Common;
 using SimpleSQL;
 using UnityEngine;
@@ -97,6 +98,18 @@ namespace BitcoinDealer.Example
             Set(scene.AddComponent<PremPurchaseSpritesContainer>(), "_sprites", Sprites(typeof(PremPurchase)));
             if (hud)
                 Child(scene, "HUD").AddComponent<CommonInterface>();
+            var taskViewPrefabs = new GameObject[Enum.GetValues(typeof(TaskViewType)).Length];
+            var prefabs = Child(scene, "TaskViewPrefabs");
+            prefabs.SetActive(false);
+            for (int i = 1; i < taskViewPrefabs.Length; i++)
+            {
+                taskViewPrefabs[i] = Child(prefabs, ((TaskViewType) i).ToString());
+                var view = (TaskViewType) i == TaskViewType.ClenClickTask
+                    ? taskViewPrefabs[i].AddComponent<TaskView>() : taskViewPrefabs[i].AddComponent<TextTaskView>();
+                Set(view, "_characterSprites", Sprites(typeof(Location)));
+            }
+            Set(scene.AddComponent<TaskController>(), "_taskViewPrefabs", taskViewPrefabs);
+            Child(scene, "TaskParent").AddComponent<TaskParent>();
             return scene;
         }
 
