@@ -364,8 +364,8 @@ namespace Branovia.BitcoinDealer.App.Farming
 
                             InventoryUtils.SaveFarm(_inventoryFarm);
 
-                            FarmUtils.AddFarmedMoneyCount(FarmUtils.IsHome(Slot) ? Location.Player : Location.Cave, earnedMoney);
-                            FarmUtils.AddFarmedCount(FarmUtils.IsHome(Slot) ? Location.Player : Location.Cave, _currencyItem.Type,
+                            FarmUtils.AddFarmedMoneyCount(FarmUtils.IsHome(Slot) ? Location.Home : Location.Storage, earnedMoney);
+                            FarmUtils.AddFarmedCount(FarmUtils.IsHome(Slot) ? Location.Home : Location.Storage, _currencyItem.Type,
                                 currencyCount);
 
                             Messenger.Broadcast("MessengerKeys_currency_count_changed");

@@ -69,7 +69,7 @@ namespace Branovia.BitcoinDealer.App.Inventory
                 {
                     if (state.GetFarmId() == farm.Id)
                     {
-                        if ((location == Location.PlayerFarm && state.Slot <= 9) || (location == Location.Storage && state.Slot > 9))
+                        if ((location == Location.Home && state.Slot <= 9) || (location == Location.Storage && state.Slot > 9))
                         {
                             activeFarmIds.Add(farm.Id);
                             return true;
