@@ -103,11 +103,52 @@ namespace BitcoinDealer.Example
         private static void HomeScene(GameObject scene)
         {
             scene.AddComponent<HomeScene>();
+            FarmRoom(scene, 1, 9, ElectricityUtils.CounterType.Home);
+        }
+
+        /// <summary>A farm room: its farm views (slots from the first; they wake before the views
+        /// controller), the controller with a farm sample per FarmType, and the electricity counter.</summary>
+        private static void FarmRoom(GameObject scene, int firstSlot, int count, ElectricityUtils.CounterType counterType)
+        {
+            var views = Child(scene, "FarmViews");
+            for (int slot = firstSlot; slot < firstSlot + count; slot++)
+                Set(Child(views, "farm" + slot).AddComponent<FarmView>(), "_baseSlot", slot);
+            var controller = Child(scene, "FarmViewsController");
+            var samples = Child(controller, "FarmSamples");
+            samples.SetActive(false);
+            var farmSamples = new GameObject[Enum.GetValues(typeof(FarmType)).Length];
+            for (int i = 0; i < farmSamples.Length; i++)
+            {
+                farmSamples[i] = Child(samples, ((FarmType) i).ToString());
+                farmSamples[i].AddComponent<Renderer>();
+                farmSamples[i].AddComponent<Spine.Unity.SkeletonAnimation>();
+            }
+            Set(controller.AddComponent<FarmSamplesContainer>(), "_farmSamples", farmSamples);
+            controller.AddComponent<FarmViewsController>();
+            var counter = Child(scene, "electricityCounter");
+            counter.AddComponent<Image>();
+            Set(counter.AddComponent<ElectricityCounterView>(), "_counterType", counterType);
         }
 
         private static void CityScene(GameObject scene)
         {
             scene.AddComponent<MapScene>();
+            foreach (var location in new[] { Location.Home, Location.Shop, Location.StockExchange, Location.Office, Location.Bookmaker, Location.Storage })
+            {
+                var button = Child(scene, location.ToString());
+                Set(button.AddComponent<MapButton>(), "_location", location);
+                button.AddComponent<Animator>();
+                Set(button.AddComponent<StateMapButtonAnim>(), "_location", location);
+            }
+            var road = Child(scene, "Road");
+            var cars = new Branovia.BitcoinDealer.Library.View.GameMovingObjectZ[4];
+            for (int i = 0; i < cars.Length; i++)
+            {
+                var car = Child(road, "car" + i);
+                car.AddComponent<SpriteRenderer>();
+                cars[i] = car.AddComponent<Branovia.BitcoinDealer.Library.View.GameMovingObjectZ>();
+            }
+            Set(Child(scene, "Cars").AddComponent<CarsController>(), "_cars", cars);
         }
 
         private static void ShopScene(GameObject scene)
@@ -139,6 +180,8 @@ namespace BitcoinDealer.Example
 
         private static void StorageScene(GameObject scene)
         {
+            scene.AddComponent<Branovia.BitcoinDealer.App.Storage.StorageScene>();
+            FarmRoom(scene, 10, FarmUtils.StorageEnterFarmsCount, ElectricityUtils.CounterType.Storage);
         }
 
         private static void StorageComputerScene(GameObject scene)
