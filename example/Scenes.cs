@@ -135,6 +135,41 @@ namespace BitcoinDealer.Example
         private static void BetScene(GameObject scene)
         {
             scene.AddComponent<BookmakerScene>();
+            // The dialogs and the list rows are templates under an inactive holder, as prefabs are.
+            var prefabs = Child(scene, "Prefabs");
+            prefabs.SetActive(false);
+            Branovia.BitcoinDealer.Library.View.ListView List<TItem>(GameObject parent) where TItem : Component
+            {
+                var list = Child(parent, "list").AddComponent<Branovia.BitcoinDealer.Library.View.ListView>();
+                return Set(list, "_itemPrefab", Child(prefabs, typeof(TItem).Name).AddComponent<TItem>().gameObject);
+            }
+            Branovia.BitcoinDealer.Library.View.KeyboardChooseCountView CountView(GameObject parent, string name)
+            {
+                var view = Child(parent, name).AddComponent<Branovia.BitcoinDealer.Library.View.KeyboardChooseCountView>();
+                var keyboard = Child(view.gameObject, "keyboard").AddComponent<Branovia.BitcoinDealer.Library.Dialogs.Keyboard>();
+                var keys = new Button[10];
+                for (int i = 0; i < keys.Length; i++)
+                    keys[i] = Child(keyboard.gameObject, "key" + i).AddComponent<Button>();
+                Set(keyboard, "_numberButtons", keys);
+                return Set(view, "_keyboard", keyboard);
+            }
+
+            var betDialog = Child(prefabs, "BetDialog").AddComponent<BetDialog>();
+            Set(betDialog, "_betValueView", CountView(betDialog.gameObject, "betValueView"));
+            Set(betDialog, "_forecastView", CountView(betDialog.gameObject, "forecastView"));
+            var betListDialog = Child(prefabs, "BetListDialog").AddComponent<BetListDialog>();
+            Set(betListDialog, "_betsList", List<BetListView>(betListDialog.gameObject));
+            Set(scene.GetComponent<BitcoinDialogContainer>(), "_betDialog", betDialog.gameObject);
+            Set(scene.GetComponent<BitcoinDialogContainer>(), "_betListDialog", betListDialog.gameObject);
+
+            foreach (var currency in CurrencyItem.Cryptocurrencies)
+            {
+                var coin = Child(scene, currency.ToString());
+                coin.AddComponent<Text>();
+                Set(coin.AddComponent<BookmakerCurrentRateView>(), "_currency", currency);
+                var updates = Set(Child(coin, "updates").AddComponent<BookmakerRateUpdatesList>(), "_currency", currency);
+                Set(updates, "_listView", List<BookmakerRateUpdateView>(updates.gameObject));
+            }
         }
 
         private static void StorageScene(GameObject scene)
