@@ -43,10 +43,9 @@ namespace Branovia.BitcoinDealer.App.Bookmaker
         [SerializeField] private LocalizedText _durationText;
         [SerializeField] private LocalizedText _coefficientText;
         [SerializeField] private Button _acceptButton;
-        [SerializeField] private Button _cancelButton;
 
         private Currency _currency;
-        private BetType _betType = BetType.Rise;
+        private BetType _betType;
         private int _durationIndex;
 
         protected override void Start()
@@ -61,7 +60,6 @@ namespace Branovia.BitcoinDealer.App.Bookmaker
                 UpdateChoice();
             });
             _acceptButton.onClick.AddListener(PlaceBet);
-            _cancelButton.onClick.AddListener(Hide);
         }
 
         public void Setup(Currency currency)
