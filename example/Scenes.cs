@@ -125,6 +125,7 @@ namespace BitcoinDealer.Example
             var computer = scene.AddComponent<ComputerScene>();
             Set(computer, "_powerButtons", new[] { Child(scene, "powerButton").AddComponent<Button>() });
             Set(computer, "_balanceObjects", new RectTransform[0]);
+            MiniGamePrefabs(scene);
         }
 
         private static void OfficeScene(GameObject scene)
@@ -146,6 +147,7 @@ namespace BitcoinDealer.Example
             var computer = scene.AddComponent<StorageComputerScene>();
             Set(computer, "_powerButtons", new[] { Child(scene, "powerButton").AddComponent<Button>() });
             Set(computer, "_balanceObjects", new RectTransform[0]);
+            MiniGamePrefabs(scene);
         }
     }
 }
