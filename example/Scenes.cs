@@ -198,6 +198,7 @@ namespace BitcoinDealer.Example
             var exchangeCount = Child(prefabs, "PcExchangeCountDialog");
             Set(exchangeCount.AddComponent<PcExchangeCountDialog>(), "_countView", CountView(exchangeCount, "countView", NumberPad(exchangeCount)));
             Set(dialogs, "_pcExchangeCountDialog", exchangeCount);
+            MiniGamePrefabs(scene);
         }
 
         /// <summary>A number pad with its ten digit buttons.</summary>
@@ -310,6 +311,7 @@ namespace BitcoinDealer.Example
             prefabs.SetActive(false);
             Set(scene.GetComponent<BitcoinDialogContainer>(), "_statsDialogPrefab",
                 TypedListDialog<Branovia.BitcoinDealer.App.Stats.StatsDialog>(prefabs, "_listView", typeof(Branovia.BitcoinDealer.App.Stats.StatsView)));
+            MiniGamePrefabs(scene);
         }
     }
 }
