@@ -36,7 +36,7 @@ namespace BitcoinDealer.Example
                         return new string[0];
                     case "back":
                         StandIn.PressKey(KeyCode.Escape);
-                        StandIn.Step(1f / 30f);
+                        Frames();
                         return new string[0];
                     case "focus" when parts.Length == 2 && (parts[1] == "on" || parts[1] == "off"):
                         StandIn.SetFocus(parts[1] == "on");
@@ -50,6 +50,13 @@ namespace BitcoinDealer.Example
             {
             }
             return new[] { "error: unknown command: " + line.Trim() };
+        }
+
+        /// <summary>Runs the frame of an action and the next, in which a scene it loaded starts.</summary>
+        private static void Frames()
+        {
+            StandIn.Step(1f / 30f);
+            StandIn.Step(1f / 30f);
         }
 
         /// <summary>Runs frames in real time for the given number of seconds.</summary>
@@ -128,7 +135,7 @@ namespace BitcoinDealer.Example
                 tap.OnPointerClick(new PointerEventData());
             else
                 return new[] { "error: nothing to click at " + path };
-            StandIn.Step(1f / 30f);
+            Frames();
             return new string[0];
         }
 
@@ -143,7 +150,7 @@ namespace BitcoinDealer.Example
             drag.OnDrag(data);
             go.GetComponent<IEndDragHandler>()?.OnEndDrag(data);
             go.GetComponent<IPointerUpHandler>()?.OnPointerUp(data);
-            StandIn.Step(1f / 30f);
+            Frames();
             return new string[0];
         }
     }

@@ -18,6 +18,7 @@ namespace BitcoinDealer.Example
         {
             SceneTable.Install();
             StandIn.LoadSceneNow(args.Length > 0 ? args[0] : "HomeScene");
+            StandIn.Step(FrameTime);
             Console.WriteLine("Scene " + StandIn.ActiveScene.name + " loaded. Commands: show, click PATH, drag PATH DX, wait SECONDS, back, focus on|off, quit");
             var clock = Stopwatch.StartNew();
             Task<string> input = Task.Run(Console.ReadLine);

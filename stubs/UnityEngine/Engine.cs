@@ -250,7 +250,7 @@ namespace UnityEngine
                     {
                         if (go._blankDepth >= MaxBlankDepth)
                             continue;
-                        var child = new GameObject(f.Name.TrimStart('_', 'm')) { _blank = true, _blankDepth = go._blankDepth + 1 };
+                        var child = new GameObject(f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name.TrimStart('_')) { _blank = true, _blankDepth = go._blankDepth + 1 };
                         child.transform.SetParent(go.transform, false);
                         f.SetValue(c, ft == typeof(GameObject) ? (object) child : child.AddComponent(ft));
                     }

@@ -151,6 +151,8 @@ namespace UnityEngine
 
         public Vector2 size => new Vector2(width, height);
 
+        public Vector2 center => new Vector2(x + width / 2, y + height / 2);
+
         public float xMin => x;
 
         public float yMin => y;
