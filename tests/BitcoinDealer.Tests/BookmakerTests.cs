@@ -1,3 +1,4 @@
+// The bookmaker's jobs: placing a bet, settling it by the rates service, the screen's rates and their changes.
 using System;
 using System.IO;
 using System.Linq;
