@@ -37,7 +37,7 @@ namespace BitcoinDealer.Tests
         {
             StandIn.Reset();
             _service?.Stop();
-            Environment.SetEnvironmentVariable("WEB_REQUEST_HOSTS", null);
+            TestSetup.Init();
         }
 
         private static int FreePort()
