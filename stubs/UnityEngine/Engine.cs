@@ -252,7 +252,7 @@ namespace UnityEngine
                             continue;
                         var child = new GameObject(f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name.TrimStart('_')) { _blank = true, _blankDepth = go._blankDepth + 1 };
                         child.transform.SetParent(go.transform, false);
-                        f.SetValue(c, ft == typeof(GameObject) ? (object) child : child.AddComponent(ft));
+                        f.SetValue(c, ft == typeof(GameObject) ? child : ft.IsInstanceOfType(child.transform) ? child.transform : (object) child.AddComponent(ft));
                     }
                     else if (ft.GetConstructor(Type.EmptyTypes) != null)
                     {
