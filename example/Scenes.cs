@@ -118,6 +118,37 @@ namespace BitcoinDealer.Example
         private static void StockExchangeScene(GameObject scene)
         {
             scene.AddComponent<ExchangeLocation>();
+            foreach (var currency in CurrencyItem.Cryptocurrencies)
+                Set(Child(scene, currency.ToString()).AddComponent<ExchangeItem>(), "_currency", currency);
+            Child(scene, "bankBalance").AddComponent<BankBalanceView>();
+            // The dialogs and the feed's row are templates under an inactive holder, as prefabs are.
+            var prefabs = Child(scene, "Prefabs");
+            prefabs.SetActive(false);
+            var updates = Child(scene, "rateUpdates");
+            var list = Child(updates, "list").AddComponent<Branovia.BitcoinDealer.Library.View.ListView>();
+            Set(list, "_itemPrefab", Child(prefabs, "rateUpdate").AddComponent<ExchangeRateUpdateView>().gameObject);
+            Set(updates.AddComponent<ExchangeRateUpdatesList>(), "_listView", list);
+
+            // A dialog's two count views share its number pad.
+            GameObject Dialog(MonoBehaviour dialog, string first, string second)
+            {
+                var keyboard = Child(dialog.gameObject, "keyboard");
+                var digits = new Button[10];
+                for (int i = 0; i < digits.Length; i++)
+                    digits[i] = Child(keyboard, i.ToString()).AddComponent<Button>();
+                var pad = Set(keyboard.AddComponent<Branovia.BitcoinDealer.Library.Dialogs.Keyboard>(), "_numberButtons", digits);
+                Set(dialog, "_keyboard", pad);
+                foreach (var name in new[] { first, second })
+                    Set(dialog, "_" + name, Set(Child(dialog.gameObject, name)
+                        .AddComponent<Branovia.BitcoinDealer.Library.View.KeyboardChooseCountView>(), "_keyboard", pad));
+                return dialog.gameObject;
+            }
+            var dialogs = scene.GetComponent<BitcoinDialogContainer>();
+            Set(dialogs, "_exchangeCountDialog",
+                Dialog(Child(prefabs, "ExchangeCountDialog").AddComponent<ExchangeCountDialog>(), "buyCountView", "sellCountView"));
+            // The exchange's bank: deposit and withdraw at the bank's own commission, not the PC's.
+            Set(dialogs, "_exchangeBankDialog",
+                Dialog(Child(prefabs, "ExchangeBankDialog").AddComponent<PcBankDialog>(), "withdrawCountView", "depositCountView"));
         }
 
         private static void ComputerScene(GameObject scene)
