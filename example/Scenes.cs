@@ -16,6 +16,7 @@ using Branovia.BitcoinDealer.App.Map;
 using Branovia.BitcoinDealer.App.Office;
 using Branovia.BitcoinDealer.App.PremShop;
 using Branovia.BitcoinDealer.App.Shop;
+using Branovia.BitcoinDealer.App.Tasks;
 using Branovia.BitcoinDealer.Library.Common;
 using SimpleSQL;
 using UnityEngine;
@@ -97,17 +98,70 @@ namespace BitcoinDealer.Example
             Set(scene.AddComponent<PremPurchaseSpritesContainer>(), "_sprites", Sprites(typeof(PremPurchase)));
             if (hud)
                 Child(scene, "HUD").AddComponent<CommonInterface>();
+            var taskViewPrefabs = new GameObject[Enum.GetValues(typeof(TaskViewType)).Length];
+            var prefabs = Child(scene, "TaskViewPrefabs");
+            prefabs.SetActive(false);
+            for (int i = 1; i < taskViewPrefabs.Length; i++)
+            {
+                taskViewPrefabs[i] = Child(prefabs, ((TaskViewType) i).ToString());
+                var view = (TaskViewType) i == TaskViewType.ClenClickTask
+                    ? taskViewPrefabs[i].AddComponent<TaskView>() : taskViewPrefabs[i].AddComponent<TextTaskView>();
+                Set(view, "_characterSprites", Sprites(typeof(Location)));
+            }
+            Set(scene.AddComponent<TaskController>(), "_taskViewPrefabs", taskViewPrefabs);
+            Child(scene, "TaskParent").AddComponent<TaskParent>();
             return scene;
         }
 
         private static void HomeScene(GameObject scene)
         {
             scene.AddComponent<HomeScene>();
+            FarmRoom(scene, 1, 9, ElectricityUtils.CounterType.Home);
+        }
+
+        /// <summary>A farm room: its farm views (slots from the first; they wake before the views
+        /// controller), the controller with a farm sample per FarmType, and the electricity counter.</summary>
+        private static void FarmRoom(GameObject scene, int firstSlot, int count, ElectricityUtils.CounterType counterType)
+        {
+            var views = Child(scene, "FarmViews");
+            for (int slot = firstSlot; slot < firstSlot + count; slot++)
+                Set(Child(views, "farm" + slot).AddComponent<FarmView>(), "_baseSlot", slot);
+            var controller = Child(scene, "FarmViewsController");
+            var samples = Child(controller, "FarmSamples");
+            samples.SetActive(false);
+            var farmSamples = new GameObject[Enum.GetValues(typeof(FarmType)).Length];
+            for (int i = 0; i < farmSamples.Length; i++)
+            {
+                farmSamples[i] = Child(samples, ((FarmType) i).ToString());
+                farmSamples[i].AddComponent<Renderer>();
+                farmSamples[i].AddComponent<Spine.Unity.SkeletonAnimation>();
+            }
+            Set(controller.AddComponent<FarmSamplesContainer>(), "_farmSamples", farmSamples);
+            controller.AddComponent<FarmViewsController>();
+            var counter = Child(scene, "electricityCounter");
+            counter.AddComponent<Image>();
+            Set(counter.AddComponent<ElectricityCounterView>(), "_counterType", counterType);
         }
 
         private static void CityScene(GameObject scene)
         {
             scene.AddComponent<MapScene>();
+            foreach (var location in new[] { Location.Home, Location.Shop, Location.StockExchange, Location.Office, Location.Bookmaker, Location.Storage })
+            {
+                var button = Child(scene, location.ToString());
+                Set(button.AddComponent<MapButton>(), "_location", location);
+                button.AddComponent<Animator>();
+                Set(button.AddComponent<StateMapButtonAnim>(), "_location", location);
+            }
+            var road = Child(scene, "Road");
+            var cars = new Branovia.BitcoinDealer.Library.View.GameMovingObjectZ[4];
+            for (int i = 0; i < cars.Length; i++)
+            {
+                var car = Child(road, "car" + i);
+                car.AddComponent<SpriteRenderer>();
+                cars[i] = car.AddComponent<Branovia.BitcoinDealer.Library.View.GameMovingObjectZ>();
+            }
+            Set(Child(scene, "Cars").AddComponent<CarsController>(), "_cars", cars);
         }
 
         private static void ShopScene(GameObject scene)
@@ -156,6 +210,76 @@ namespace BitcoinDealer.Example
             var computer = scene.AddComponent<ComputerScene>();
             Set(computer, "_powerButtons", new[] { Child(scene, "powerButton").AddComponent<Button>() });
             Set(computer, "_balanceObjects", new RectTransform[0]);
+            var prefabs = Child(scene, "Prefabs");
+            prefabs.SetActive(false);
+            var dialogs = scene.GetComponent<BitcoinDialogContainer>();
+            Set(dialogs, "_statsDialogPrefab", TypedListDialog<Branovia.BitcoinDealer.App.Stats.StatsDialog>(prefabs, "_listView", typeof(Branovia.BitcoinDealer.App.Stats.StatsView)));
+            Set(dialogs, "_pcPostOrdersDialog", TypedListDialog<PcPostOrdersListDialog>(prefabs, "_ordersList", typeof(PcPostOrderListView)));
+            Set(dialogs, "_pcFleaMarketDialog", TypedListDialog<PcFleaMarketDialog>(prefabs, "_fleaMarketList",
+                typeof(PcFleaMarketListView), typeof(PcFleaMarketNewItemListView)));
+            Set(dialogs, "_selectInventoryDialogPrefab", TypedListDialog<Branovia.BitcoinDealer.App.Inventory.SelectInventoryDialog>(prefabs,
+                "_listView", typeof(Branovia.BitcoinDealer.App.Inventory.SelectInventoryView)));
+            PostDialogs(dialogs, prefabs);
+            var bank = Child(prefabs, "PcBankDialog");
+            var keyboard = NumberPad(bank);
+            Set(bank.AddComponent<PcBankDialog>(), "_keyboard", keyboard);
+            Set(bank.GetComponent<PcBankDialog>(), "_withdrawCountView", CountView(bank, "withdrawCountView", keyboard));
+            Set(bank.GetComponent<PcBankDialog>(), "_depositCountView", CountView(bank, "depositCountView", keyboard));
+            Set(dialogs, "_pcBankWithdrawDialog", bank);
+            var exchangeCount = Child(prefabs, "PcExchangeCountDialog");
+            Set(exchangeCount.AddComponent<PcExchangeCountDialog>(), "_countView", CountView(exchangeCount, "countView", NumberPad(exchangeCount)));
+            Set(dialogs, "_pcExchangeCountDialog", exchangeCount);
+            MiniGamePrefabs(scene);
+        }
+
+        /// <summary>A number pad with its ten digit buttons.</summary>
+        private static Branovia.BitcoinDealer.Library.Dialogs.Keyboard NumberPad(GameObject parent)
+        {
+            var keyboard = Child(parent, "keyboard");
+            var digits = new Button[10];
+            for (int i = 0; i < digits.Length; i++)
+                digits[i] = Child(keyboard, i.ToString()).AddComponent<Button>();
+            return Set(keyboard.AddComponent<Branovia.BitcoinDealer.Library.Dialogs.Keyboard>(), "_numberButtons", digits);
+        }
+
+        /// <summary>A count view typed on the dialog's number pad.</summary>
+        private static Branovia.BitcoinDealer.Library.View.KeyboardChooseCountView CountView(GameObject parent, string name,
+            Branovia.BitcoinDealer.Library.Dialogs.Keyboard keyboard)
+        {
+            return Set(Child(parent, name).AddComponent<Branovia.BitcoinDealer.Library.View.KeyboardChooseCountView>(), "_keyboard", keyboard);
+        }
+
+        /// <summary>A dialog prefab (in the inactive holder) whose typed list has one item template per view type.</summary>
+        private static GameObject TypedListDialog<T>(GameObject prefabs, string listField, params Type[] itemViews) where T : Component
+        {
+            var dialog = Child(prefabs, typeof(T).Name);
+            var list = Child(dialog, "list").AddComponent<Branovia.DropJump.App.Products.OptimizedTypedListView>();
+            Set(list, "_itemPrefabs", Array.ConvertAll(itemViews, view =>
+            {
+                var item = Child(prefabs, view.Name);
+                item.AddComponent(view);
+                return item;
+            }));
+            Set(dialog.AddComponent<T>(), listField, list);
+            return dialog;
+        }
+
+        /// <summary>The post packages list: its row's box animation raises the two opening events.</summary>
+        private static void PostDialogs(BitcoinDialogContainer dialogs, GameObject prefabs)
+        {
+            var item = Child(prefabs, "package");
+            var box = Child(item, "box");
+            var clip = new AnimationClip { length = 1f };
+            clip.AddEvent(new AnimationEvent { functionName = "OnBoxOpenSpriteApplied", time = 0.5f });
+            clip.AddEvent(new AnimationEvent { functionName = "OnBoxOpenAnimCompleted", time = 1f });
+            var view = box.AddComponent<Branovia.BitcoinDealer.App.Post.PackageAnimView>();
+            box.GetComponent<Animation>().clip = clip;
+            Set(item.AddComponent<Branovia.BitcoinDealer.App.Post.PackageListView>(), "_packageView", view);
+            var dialog = Child(prefabs, "packagesList");
+            var list = Child(dialog, "list").AddComponent<Branovia.BitcoinDealer.Library.View.ListView>();
+            Set(list, "_itemPrefab", item);
+            Set(dialog.AddComponent<Branovia.BitcoinDealer.App.Post.PackagesListDialog>(), "_packagesList", list);
+            Set(dialogs, "_postPackagesListDialog", dialog);
         }
 
         private static void OfficeScene(GameObject scene)
@@ -166,10 +290,47 @@ namespace BitcoinDealer.Example
         private static void BetScene(GameObject scene)
         {
             scene.AddComponent<BookmakerScene>();
+            // The dialogs and the list rows are templates under an inactive holder, as prefabs are.
+            var prefabs = Child(scene, "Prefabs");
+            prefabs.SetActive(false);
+            Branovia.BitcoinDealer.Library.View.ListView List<TItem>(GameObject parent) where TItem : Component
+            {
+                var list = Child(parent, "list").AddComponent<Branovia.BitcoinDealer.Library.View.ListView>();
+                return Set(list, "_itemPrefab", Child(prefabs, typeof(TItem).Name).AddComponent<TItem>().gameObject);
+            }
+            Branovia.BitcoinDealer.Library.View.KeyboardChooseCountView CountView(GameObject parent, string name)
+            {
+                var view = Child(parent, name).AddComponent<Branovia.BitcoinDealer.Library.View.KeyboardChooseCountView>();
+                var keyboard = Child(view.gameObject, "keyboard").AddComponent<Branovia.BitcoinDealer.Library.Dialogs.Keyboard>();
+                var keys = new Button[10];
+                for (int i = 0; i < keys.Length; i++)
+                    keys[i] = Child(keyboard.gameObject, "key" + i).AddComponent<Button>();
+                Set(keyboard, "_numberButtons", keys);
+                return Set(view, "_keyboard", keyboard);
+            }
+
+            var betDialog = Child(prefabs, "BetDialog").AddComponent<BetDialog>();
+            Set(betDialog, "_betValueView", CountView(betDialog.gameObject, "betValueView"));
+            Set(betDialog, "_forecastView", CountView(betDialog.gameObject, "forecastView"));
+            var betListDialog = Child(prefabs, "BetListDialog").AddComponent<BetListDialog>();
+            Set(betListDialog, "_betsList", List<BetListView>(betListDialog.gameObject));
+            Set(scene.GetComponent<BitcoinDialogContainer>(), "_betDialog", betDialog.gameObject);
+            Set(scene.GetComponent<BitcoinDialogContainer>(), "_betListDialog", betListDialog.gameObject);
+
+            foreach (var currency in CurrencyItem.Cryptocurrencies)
+            {
+                var coin = Child(scene, currency.ToString());
+                coin.AddComponent<Text>();
+                Set(coin.AddComponent<BookmakerCurrentRateView>(), "_currency", currency);
+                var updates = Set(Child(coin, "updates").AddComponent<BookmakerRateUpdatesList>(), "_currency", currency);
+                Set(updates, "_listView", List<BookmakerRateUpdateView>(updates.gameObject));
+            }
         }
 
         private static void StorageScene(GameObject scene)
         {
+            scene.AddComponent<Branovia.BitcoinDealer.App.Storage.StorageScene>();
+            FarmRoom(scene, 10, FarmUtils.StorageEnterFarmsCount, ElectricityUtils.CounterType.Storage);
         }
 
         private static void StorageComputerScene(GameObject scene)
@@ -177,6 +338,11 @@ namespace BitcoinDealer.Example
             var computer = scene.AddComponent<StorageComputerScene>();
             Set(computer, "_powerButtons", new[] { Child(scene, "powerButton").AddComponent<Button>() });
             Set(computer, "_balanceObjects", new RectTransform[0]);
+            var prefabs = Child(scene, "Prefabs");
+            prefabs.SetActive(false);
+            Set(scene.GetComponent<BitcoinDialogContainer>(), "_statsDialogPrefab",
+                TypedListDialog<Branovia.BitcoinDealer.App.Stats.StatsDialog>(prefabs, "_listView", typeof(Branovia.BitcoinDealer.App.Stats.StatsView)));
+            MiniGamePrefabs(scene);
         }
     }
 }
