@@ -24,13 +24,12 @@ namespace BitcoinDealer.Tests
         public ExchangeTests()
         {
             Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "bd-exchange-" + Guid.NewGuid()));
-            Offline();
             Start();
         }
 
         public void Dispose()
         {
-            Environment.SetEnvironmentVariable("WEB_REQUEST_HOSTS", null);
+            TestSetup.Init();
         }
 
         private static int FreePort()
@@ -40,12 +39,6 @@ namespace BitcoinDealer.Tests
             int port = ((IPEndPoint) listener.LocalEndpoint).Port;
             listener.Stop();
             return port;
-        }
-
-        /// <summary>Sends the rates requests to a closed local port, so they fail at once.</summary>
-        private static void Offline()
-        {
-            Environment.SetEnvironmentVariable("WEB_REQUEST_HOSTS", "min-api.cryptocompare.com=http://127.0.0.1:" + FreePort());
         }
 
         /// <summary>Starts the game in the exchange scene (Awake and OnEnable only) and gives its rates.</summary>
@@ -145,7 +138,7 @@ namespace BitcoinDealer.Tests
             Assert.Equal(new[] { "+$10", "-$15", "+$601", "+$13225" }, Host.Show().Where(l => l.StartsWith("Scene/rateUpdates/"))
                 .Select(l => l.Substring(l.IndexOf('"')).Trim('"')));
 
-            Offline();
+            TestSetup.Init();
             options = Restart();
             Assert.Equal(20000, options.GetCurrentRealRate(Currency.Bitcoin));
             Assert.Equal(changes, options.RateChanges.Select(c => c.Currency + " " + c.ChangeValue.ToString("+0;-0") + " " + c.Rate));
@@ -195,7 +188,7 @@ namespace BitcoinDealer.Tests
             Type("buyCountView", "2500");
             long price = (long) Math.Ceiling(2500 * buy / 10000.0);
             Assert.Equal("0.7500 BTC", Text("Scene/ExchangeCountDialog(Clone)/currencyUpdatedValueText").text);
-            Assert.Equal("$" + (100000 - price), Text("Scene/ExchangeCountDialog(Clone)/oneyUpdatedValueText").text);
+            Assert.Equal("$" + (100000 - price), Text("Scene/ExchangeCountDialog(Clone)/moneyUpdatedValueText").text);
             Host.Click("Scene/ExchangeCountDialog(Clone)/acceptButton");
             Assert.Equal(100000 - price, CurrencyUtils.GetBankMoneyCount());
             Assert.Equal(7500, CurrencyUtils.GetCurrencyCount(Currency.Bitcoin));
@@ -207,7 +200,7 @@ namespace BitcoinDealer.Tests
             Type("sellCountView", "1000");
             long gain = (long) Math.Ceiling(1000 * sell / 10000.0);
             Assert.Equal("0.6500 BTC", Text("Scene/ExchangeCountDialog(Clone)/currencyUpdatedValueText").text);
-            Assert.Equal("$" + (100000 - price + gain), Text("Scene/ExchangeCountDialog(Clone)/oneyUpdatedValueText").text);
+            Assert.Equal("$" + (100000 - price + gain), Text("Scene/ExchangeCountDialog(Clone)/moneyUpdatedValueText").text);
             Host.Click("Scene/ExchangeCountDialog(Clone)/acceptButton");
             Assert.Equal(100000 - price + gain, CurrencyUtils.GetBankMoneyCount());
             Assert.Equal(6500, CurrencyUtils.GetCurrencyCount(Currency.Bitcoin));
