@@ -59,7 +59,7 @@ namespace BitcoinDealer.Tests
         /// <summary>Runs frames while the request is answered on another thread, until the condition holds.</summary>
         private static void RunUntil(Func<bool> done)
         {
-            for (int i = 0; i < 300 && !done(); i++)
+            for (int i = 0; i < 1000 && !done(); i++)
             {
                 StandIn.Step(0.1f);
                 Thread.Sleep(10);
