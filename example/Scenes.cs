@@ -254,6 +254,16 @@ namespace BitcoinDealer.Example
         private static void OfficeScene(GameObject scene)
         {
             scene.AddComponent<OfficeScene>();
+            var prefabs = Child(scene, "Prefabs");
+            prefabs.SetActive(false);
+            var dialogs = scene.GetComponent<BitcoinDialogContainer>();
+            Set(dialogs, "_officeOrdersDialog", TypedListDialog<OfficeOrdersListDialog>(prefabs, "_listView",
+                typeof(OfficeOrderListView), typeof(OfficePackageListView)));
+            Set(dialogs, "_officeInventoryDialog", TypedListDialog<OfficeInventoryDialog>(prefabs, "_packagesList", typeof(OfficeInventoryView)));
+            var requests = Child(prefabs, "OfficeRequestListDialog");
+            var list = Child(requests, "list").AddComponent<Branovia.BitcoinDealer.Library.View.ListView>();
+            Set(list, "_itemPrefab", Child(prefabs, "OfficeRequestListView").AddComponent<OfficeRequestListView>().gameObject);
+            Set(dialogs, "_officeRequestsDialog", Set(requests.AddComponent<OfficeRequestListDialog>(), "_requestsList", list).gameObject);
         }
 
         private static void BetScene(GameObject scene)
