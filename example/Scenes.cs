@@ -110,6 +110,7 @@ namespace BitcoinDealer.Example
             }
             Set(scene.AddComponent<TaskController>(), "_taskViewPrefabs", taskViewPrefabs);
             Child(scene, "TaskParent").AddComponent<TaskParent>();
+            PremShopDialogs(scene);
             return scene;
         }
 
@@ -164,9 +165,35 @@ namespace BitcoinDealer.Example
             Set(Child(scene, "Cars").AddComponent<CarsController>(), "_cars", cars);
         }
 
+        /// <summary>The shop: one shelf farm view per ShopSlot (top row drawn from the top), and the list and
+        /// confirm dialogs (the confirm card holds both a normal and a premium farm view).</summary>
         private static void ShopScene(GameObject scene)
         {
-            scene.AddComponent<ShopScene>();
+            var shelf = Child(scene, "Shelf");
+            Set(scene.AddComponent<ShopScene>(), "_farmViews", Array.ConvertAll((ShopSlot[]) Enum.GetValues(typeof(ShopSlot)), slot =>
+            {
+                var view = Set(Child(shelf, slot.ToString()).AddComponent<ShopFarmView>(), "_shopSlot", slot);
+                return Set(view, "_side", slot < ShopSlot.Bot1 ? FarmViewSide.Top : FarmViewSide.Bot);
+            }));
+            var prefabs = Child(scene, "ShopPrefabs");
+            prefabs.SetActive(false);
+            var dialogs = scene.GetComponent<BitcoinDialogContainer>();
+            Set(dialogs, "_shopListDialog", TypedListDialog<ShopListDialog>(prefabs, "_listView",
+                typeof(ShopItemView), typeof(PackPremPurchaseView), typeof(DefaultPremPurchaseView)));
+            var confirm = Child(prefabs, "ShopConfirmDialog");
+            confirm.AddComponent<ShopConfirmDialog>();
+            Child(confirm, "farm").AddComponent<ShopItemView>();
+            Child(confirm, "premFarm").AddComponent<DefaultPremPurchaseView>();
+            Set(dialogs, "_shopConfirmDialogPrefab", confirm);
+        }
+
+        /// <summary>The premium shop's list rows (default and pack), wanted wherever the menu or a premium offer opens it.</summary>
+        private static void PremShopDialogs(GameObject scene)
+        {
+            var prefabs = Child(scene, "PremPrefabs");
+            prefabs.SetActive(false);
+            Set(scene.GetComponent<BitcoinDialogContainer>(), "_premShopDialogDialog", TypedListDialog<PremPurchasesDialog>(prefabs,
+                "_listView", typeof(DefaultPremPurchaseView), typeof(PackPremPurchaseView)));
         }
 
         private static void StockExchangeScene(GameObject scene)
