@@ -17,6 +17,8 @@ using Branovia.BitcoinDealer.App.Office;
 using Branovia.BitcoinDealer.App.PremShop;
 using Branovia.BitcoinDealer.App.Shop;
 using Branovia.BitcoinDealer.App.Tasks;
+using Branovia.BitcoinDealer.App.View;
+using Branovia.BitcoinDealer.App.View.Sounds;
 using Branovia.BitcoinDealer.Library.Common;
 using SimpleSQL;
 using UnityEngine;
@@ -110,7 +112,7 @@ namespace BitcoinDealer.Example
             }
             Set(scene.AddComponent<TaskController>(), "_taskViewPrefabs", taskViewPrefabs);
             Child(scene, "TaskParent").AddComponent<TaskParent>();
-            PremShopDialogs(scene);
+            MenuDialogs(scene);
             return scene;
         }
 
@@ -170,30 +172,40 @@ namespace BitcoinDealer.Example
         private static void ShopScene(GameObject scene)
         {
             var shelf = Child(scene, "Shelf");
-            Set(scene.AddComponent<ShopScene>(), "_farmViews", Array.ConvertAll((ShopSlot[]) Enum.GetValues(typeof(ShopSlot)), slot =>
+            var shop = Set(scene.AddComponent<ShopScene>(), "_farmViews", Array.ConvertAll((ShopSlot[]) Enum.GetValues(typeof(ShopSlot)), slot =>
             {
                 var view = Set(Child(shelf, slot.ToString()).AddComponent<ShopFarmView>(), "_shopSlot", slot);
                 return Set(view, "_side", slot < ShopSlot.Bot1 ? FarmViewSide.Top : FarmViewSide.Bot);
             }));
+            foreach (var button in new[] { "shopListButton", "premShopButton", "resetPurchaseTimeButton" })
+                Set(shop, "_" + button, Child(scene, button).AddComponent<ButtonSound>().GetComponent<Button>());
             var prefabs = Child(scene, "ShopPrefabs");
             prefabs.SetActive(false);
             var dialogs = scene.GetComponent<BitcoinDialogContainer>();
-            Set(dialogs, "_shopListDialog", TypedListDialog<ShopListDialog>(prefabs, "_listView",
-                typeof(ShopItemView), typeof(PackPremPurchaseView), typeof(DefaultPremPurchaseView)));
+            var list = TypedListDialog<ShopListDialog>(prefabs, "_listView", typeof(ShopItemView), typeof(PackPremPurchaseView), typeof(DefaultPremPurchaseView));
+            list.AddComponent<DialogSounds>();
+            Set(dialogs, "_shopListDialog", list);
             var confirm = Child(prefabs, "ShopConfirmDialog");
             confirm.AddComponent<ShopConfirmDialog>();
+            confirm.AddComponent<DialogSounds>();
             Child(confirm, "farm").AddComponent<ShopItemView>();
             Child(confirm, "premFarm").AddComponent<DefaultPremPurchaseView>();
             Set(dialogs, "_shopConfirmDialogPrefab", confirm);
         }
 
-        /// <summary>The premium shop's list rows (default and pack), wanted wherever the menu or a premium offer opens it.</summary>
-        private static void PremShopDialogs(GameObject scene)
+        /// <summary>The game menu and the premium shop with its list rows (default and pack), which every scene's menu
+        /// or premium offer opens; both play the dialog sounds.</summary>
+        private static void MenuDialogs(GameObject scene)
         {
-            var prefabs = Child(scene, "PremPrefabs");
+            var prefabs = Child(scene, "MenuPrefabs");
             prefabs.SetActive(false);
-            Set(scene.GetComponent<BitcoinDialogContainer>(), "_premShopDialogDialog", TypedListDialog<PremPurchasesDialog>(prefabs,
-                "_listView", typeof(DefaultPremPurchaseView), typeof(PackPremPurchaseView)));
+            var menu = Child(prefabs, "menuDialog");
+            menu.AddComponent<GameMenuDialog>();
+            var premShop = TypedListDialog<PremPurchasesDialog>(prefabs, "_listView", typeof(DefaultPremPurchaseView), typeof(PackPremPurchaseView));
+            menu.AddComponent<DialogSounds>();
+            premShop.AddComponent<DialogSounds>();
+            Set(scene.GetComponent<BitcoinDialogContainer>(), "_menuDialog", menu);
+            Set(scene.GetComponent<BitcoinDialogContainer>(), "_premShopDialogDialog", premShop);
         }
 
         private static void StockExchangeScene(GameObject scene)
