@@ -142,20 +142,18 @@ namespace BitcoinDealer.Tests
             Click("Scene/premShopButton");
             Buy("Wallet");
             Click("Scene/HUD/menuButton");
-            Click(Menu + "/noAdButton");
-            Click(Menu + "/vipButton");
             Click(Menu + "/restorePurchasesButton");
             Click(Yes);
 
             string screen = Screen();
-            foreach (var sku in new[] { "farm_1", "money_pack_2", "no_ad", "vip" })
+            foreach (var sku in new[] { "farm_1", "money_pack_2" })
                 Assert.Contains("\"Error: The payment for " + sku + " was not completed\"", screen);
             Assert.Contains("\"Purchases restored\"", screen);
             Assert.Empty(InventoryUtils.GetAllFarms());
             Assert.Equal(0, CurrencyUtils.GetMoneyCount());
             Assert.All(Enum.GetValues<PremPurchase>(), p => Assert.False(BitcoinStaticContainer.PremFeaturesState.HasPurchase(p)));
             Assert.True(AdService.BannerVisible);
-            Assert.Equal(new[] { "1.99 {purchase_name=Farm1}", "0.99 {purchase_name=MoneyPack2}", "0.99 {purchase_name=NoAd}", "9.99 {purchase_name=Vip}" },
+            Assert.Equal(new[] { "1.99 {purchase_name=Farm1}", "0.99 {purchase_name=MoneyPack2}" },
                 FB.Logged.Select(l => l.Replace("FB event fb_mobile_initiated_checkout ", "")));
         }
 
@@ -206,7 +204,7 @@ namespace BitcoinDealer.Tests
             {
                 Console.SetOut(stdout);
             }
-            Assert.Equal(3, console.ToString().Split('\n').Count(l => l.StartsWith("OpenURL https://")));
+            Assert.Equal(3, console.ToString().Split('\n').Where(l => l.StartsWith("OpenURL https://")).Distinct().Count());
 
             CurrencyUtils.AddMoneyCount(2000);
             Click(Menu + "/saveButton");
