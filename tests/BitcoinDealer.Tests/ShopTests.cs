@@ -184,6 +184,10 @@ namespace BitcoinDealer.Tests
             Click("Scene/HUD/menuButton");
             Click(Menu + "/noAdButton");
             Assert.Contains("\"Already purchased\"", Screen());
+            Click(Menu + "/premShopButton");
+            string vip = Host.Show().Single(l => l.EndsWith("/nameText \"VIP\""));
+            Assert.DoesNotContain(vip.Substring(0, vip.LastIndexOf("/nameText")) + "/buyButton", Screen());
+            Assert.DoesNotContain(Menu, Screen());
         }
 
         [Fact]
