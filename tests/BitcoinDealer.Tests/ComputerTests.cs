@@ -38,7 +38,6 @@ namespace BitcoinDealer.Tests
         /// the next one comes 5 s of game time later.</summary>
         private static void StartWithSettledRates()
         {
-            Environment.SetEnvironmentVariable("WEB_REQUEST_HOSTS", "min-api.cryptocompare.com=http://127.0.0.1:9");
             Start();
             bool updated = false;
             Branovia.BitcoinDealer.Library.Messenger.AddListener("MessengerKeys_currency_rates_changed", () => updated = true);
@@ -47,7 +46,6 @@ namespace BitcoinDealer.Tests
                 System.Threading.Thread.Sleep(10);
                 StandIn.Step(0.001f);
             }
-            Environment.SetEnvironmentVariable("WEB_REQUEST_HOSTS", null);
         }
 
         /// <summary>Clicks the first active button whose path ends with the given part.</summary>
