@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using BitcoinDealer.Example;
 using Branovia.BitcoinDealer.App;
-using Branovia.BitcoinDealer.App.Computer;
 using Branovia.BitcoinDealer.App.Currencies;
 using Branovia.BitcoinDealer.App.DataSaving;
 using Branovia.BitcoinDealer.App.Farming;
@@ -12,7 +11,6 @@ using Branovia.BitcoinDealer.App.Post;
 using Branovia.BitcoinDealer.App.PremShop;
 using Branovia.BitcoinDealer.App.Shop;
 using Branovia.BitcoinDealer.App.Tasks;
-using Branovia.BitcoinDealer.FleaMarket;
 using UnityEngine;
 using Xunit;
 
