@@ -1,3 +1,4 @@
+// The bookmaker's jobs: placing a bet, settling it by the rates service, the screen's rates and their changes.
 using System;
 using System.IO;
 using System.Linq;
@@ -36,7 +37,7 @@ namespace BitcoinDealer.Tests
         {
             StandIn.Reset();
             _service?.Stop();
-            Environment.SetEnvironmentVariable("WEB_REQUEST_HOSTS", null);
+            TestSetup.Init();
         }
 
         private static int FreePort()
