@@ -38,12 +38,14 @@ namespace BitcoinDealer.Tests
         {
             Start();
             bool updated = false;
-            Branovia.BitcoinDealer.Library.Messenger.AddListener("MessengerKeys_currency_rates_changed", () => updated = true);
+            Action onUpdate = () => updated = true;
+            Branovia.BitcoinDealer.Library.Messenger.AddListener("MessengerKeys_currency_rates_changed", onUpdate);
             for (int i = 0; i < 500 && !updated; i++)
             {
                 System.Threading.Thread.Sleep(10);
                 StandIn.Step(0.001f);
             }
+            Branovia.BitcoinDealer.Library.Messenger.RemoveListener("MessengerKeys_currency_rates_changed", onUpdate);
         }
 
         /// <summary>Clicks the first active button whose path ends with the given part.</summary>
