@@ -113,6 +113,12 @@ namespace BitcoinDealer.Example
             Set(scene.AddComponent<TaskController>(), "_taskViewPrefabs", taskViewPrefabs);
             Child(scene, "TaskParent").AddComponent<TaskParent>();
             MenuDialogs(scene);
+            if (hud)
+            {
+                var postPrefabs = Child(scene, "PostPrefabs");
+                postPrefabs.SetActive(false);
+                PostDialogs(scene.GetComponent<BitcoinDialogContainer>(), postPrefabs);
+            }
             return scene;
         }
 
