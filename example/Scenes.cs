@@ -12,6 +12,7 @@ using Branovia.BitcoinDealer.App.DataSaving;
 using Branovia.BitcoinDealer.App.Exchange;
 using Branovia.BitcoinDealer.App.Farming;
 using Branovia.BitcoinDealer.App.Home;
+using Branovia.BitcoinDealer.App.Inventory;
 using Branovia.BitcoinDealer.App.Map;
 using Branovia.BitcoinDealer.App.Office;
 using Branovia.BitcoinDealer.App.PremShop;
@@ -128,6 +129,25 @@ namespace BitcoinDealer.Example
             var counter = Child(scene, "electricityCounter");
             counter.AddComponent<Image>();
             Set(counter.AddComponent<ElectricityCounterView>(), "_counterType", counterType);
+
+            // The inventory and the farm picker with the row templates of their lists.
+            var prefabs = Child(scene, "InventoryPrefabs");
+            prefabs.SetActive(false);
+            var dialogs = scene.GetComponent<BitcoinDialogContainer>();
+            Set(dialogs, "_inventoryDialogPrefab", ListDialog<InventoryDialog>(prefabs, typeof(InventoryView), typeof(DefaultPremPurchaseView)));
+            Set(dialogs, "_selectInventoryDialogPrefab", ListDialog<SelectInventoryDialog>(prefabs, typeof(SelectInventoryView)));
+        }
+
+        /// <summary>A dialog prefab whose typed list view makes its rows from templates, one per view type.</summary>
+        private static GameObject ListDialog<T>(GameObject prefabs, params Type[] rowTypes) where T : Component
+        {
+            var rows = new GameObject[rowTypes.Length];
+            for (int i = 0; i < rows.Length; i++)
+                (rows[i] = Child(prefabs, rowTypes[i].Name)).AddComponent(rowTypes[i]);
+            var dialog = Child(prefabs, typeof(T).Name);
+            var list = Set(Child(dialog, "list").AddComponent<Branovia.DropJump.App.Products.OptimizedTypedListView>(), "_itemPrefabs", rows);
+            Set(dialog.AddComponent<T>(), "_listView", list);
+            return dialog;
         }
 
         private static void CityScene(GameObject scene)
