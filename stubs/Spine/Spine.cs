@@ -120,12 +120,13 @@ namespace Spine.Unity
 
     public class SkeletonRenderer : MonoBehaviour
     {
-        public Skeleton skeleton = new Skeleton();
+        // Runtime state, not serialized (as in Unity): each clone keeps its own.
+        [System.NonSerialized] public Skeleton skeleton = new Skeleton();
     }
 
     public class SkeletonAnimation : SkeletonRenderer
     {
-        public AnimationState state = new AnimationState();
+        [System.NonSerialized] public AnimationState state = new AnimationState();
 
         private void Update() { state.Update(Time.deltaTime); }
     }

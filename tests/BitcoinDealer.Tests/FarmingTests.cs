@@ -154,6 +154,8 @@ namespace BitcoinDealer.Tests
             Assert.Equal(earned, FarmUtils.GetFarmedCount(Location.Home, Currency.Dollar));
             Assert.Equal(4000 - earned, farm.GetWorkingMoneyLeft());
             Assert.True(farm.IsWorking());
+            var rig = Host.Find("Scene/FarmViews/farm1").GetComponentInChildren<Spine.Unity.SkeletonAnimation>();
+            Assert.Equal("top", rig.state.GetCurrent(0).Animation.name);
 
             // The spent storage farm paid one batch, then broke: switched off and announced.
             var coin = FarmTypeItem.Items[FarmType.Type3].CurrencyData.First().Currency;
