@@ -142,25 +142,30 @@ namespace BitcoinDealer.Example
             var counter = Child(scene, "electricityCounter");
             counter.AddComponent<Image>();
             Set(counter.AddComponent<ElectricityCounterView>(), "_counterType", counterType);
+            // Per coin: the balance and what this room's farms have mined.
+            foreach (var currency in CurrencyItem.Cryptocurrencies)
+            {
+                var coin = Child(scene, currency.ToString());
+                var balance = Child(coin, "balance");
+                balance.AddComponent<Text>();
+                Set(balance.AddComponent<CurrenycBalanceView>(), "_currency", currency);
+                var farmed = Child(coin, "farmed");
+                farmed.AddComponent<Text>();
+                farmed.AddComponent<Branovia.BitcoinDealer.Library.View.LocalizedText>();
+                Set(farmed.AddComponent<FarmedCurrencyCountView>(), "_currency", currency);
+            }
+            InventoryDialogs(scene);
+        }
 
-            // The inventory and the farm picker with the row templates of their lists.
+        /// <summary>The inventory and the farm picker with the row templates of their lists (the HUD's
+        /// inventory button opens the inventory in every scene with a HUD).</summary>
+        private static void InventoryDialogs(GameObject scene)
+        {
             var prefabs = Child(scene, "InventoryPrefabs");
             prefabs.SetActive(false);
             var dialogs = scene.GetComponent<BitcoinDialogContainer>();
-            Set(dialogs, "_inventoryDialogPrefab", ListDialog<InventoryDialog>(prefabs, typeof(InventoryView), typeof(DefaultPremPurchaseView)));
-            Set(dialogs, "_selectInventoryDialogPrefab", ListDialog<SelectInventoryDialog>(prefabs, typeof(SelectInventoryView)));
-        }
-
-        /// <summary>A dialog prefab whose typed list view makes its rows from templates, one per view type.</summary>
-        private static GameObject ListDialog<T>(GameObject prefabs, params Type[] rowTypes) where T : Component
-        {
-            var rows = new GameObject[rowTypes.Length];
-            for (int i = 0; i < rows.Length; i++)
-                (rows[i] = Child(prefabs, rowTypes[i].Name)).AddComponent(rowTypes[i]);
-            var dialog = Child(prefabs, typeof(T).Name);
-            var list = Set(Child(dialog, "list").AddComponent<Branovia.DropJump.App.Products.OptimizedTypedListView>(), "_itemPrefabs", rows);
-            Set(dialog.AddComponent<T>(), "_listView", list);
-            return dialog;
+            Set(dialogs, "_inventoryDialogPrefab", TypedListDialog<InventoryDialog>(prefabs, "_listView", typeof(InventoryView), typeof(DefaultPremPurchaseView)));
+            Set(dialogs, "_selectInventoryDialogPrefab", TypedListDialog<SelectInventoryDialog>(prefabs, "_listView", typeof(SelectInventoryView)));
         }
 
         private static void CityScene(GameObject scene)
@@ -182,6 +187,7 @@ namespace BitcoinDealer.Example
                 cars[i] = car.AddComponent<Branovia.BitcoinDealer.Library.View.GameMovingObjectZ>();
             }
             Set(Child(scene, "Cars").AddComponent<CarsController>(), "_cars", cars);
+            InventoryDialogs(scene);
         }
 
         private static void ShopScene(GameObject scene)

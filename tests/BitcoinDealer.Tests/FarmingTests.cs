@@ -150,7 +150,10 @@ namespace BitcoinDealer.Tests
             long units = Hour / (duration * 10) * 10;
             Func<Currency, long, long> money = (c, n) => CurrencyUtils.GetMoneyForCurrency(c, BitcoinStaticContainer.GameOptions.GetCurrentRealRate(c), n);
             long earned = money(Currency.Dash, units);
+            Assert.Equal(80, units);
             Assert.Equal(units, FarmUtils.GetFarmedCount(Location.Home, Currency.Dash));
+            Assert.Contains("Dash/balance \"0.80 DASH\"", Screen());
+            Assert.Contains("Dash/farmed \"0.80 DASH\"", Screen());
             Assert.Equal(earned, FarmUtils.GetFarmedCount(Location.Home, Currency.Dollar));
             Assert.Equal(4000 - earned, farm.GetWorkingMoneyLeft());
             Assert.True(farm.IsWorking());
