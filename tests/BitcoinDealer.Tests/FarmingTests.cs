@@ -26,15 +26,12 @@ namespace BitcoinDealer.Tests
         public FarmingTests()
         {
             Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "bd-farm-" + Guid.NewGuid()));
-            // Nothing listens there: the rates request fails at once and the offline rates are used.
-            Environment.SetEnvironmentVariable("WEB_REQUEST_HOSTS", "min-api.cryptocompare.com=http://127.0.0.1:9");
         }
 
         public void Dispose()
         {
-            Assert.Empty(StandIn.Errors);
+            Assert.True(StandIn.Errors.Count == 0, string.Join("\n", StandIn.Errors));
             StandIn.Reset();
-            Environment.SetEnvironmentVariable("WEB_REQUEST_HOSTS", null);
         }
 
         /// <summary>Loads a scene; a game clock of ten hours stands for an older install's stored clock.</summary>
