@@ -94,8 +94,11 @@ namespace BitcoinDealer.Tests
 
             Tap("HUD/inventoryButton");
             Tap("InventoryView(Clone)[0]/applyButton");
+            var pulse = Host.Find("Scene/FarmViews/farm2/setupButton").GetComponent<FarmButtonPulse>();
+            Assert.True(pulse.Active);
             Tap("farm2/setupButton");
             Assert.Equal(small.Id, FarmIn(2));
+            Assert.False(pulse.Active);
 
             Tap("HUD/inventoryButton");
             Tap("InventoryView(Clone)[0]/removeButton");
@@ -252,11 +255,17 @@ namespace BitcoinDealer.Tests
         public void StorageHoldsFarmsInItsOwnSlotsWithItsOwnCounter()
         {
             Load("StorageScene");
-            SavedInSlot(10, FarmType.Type1, Now - Hour);
+            SavedInSlot(10, FarmType.Type1, Now);
             var free = AddFarm(FarmType.Type2);
-            StandIn.Step(0.1f);
-            Assert.True(FarmUtils.GetFarmedCount(Location.Storage, Currency.Dash) > 0);
-            Assert.Equal(0, FarmUtils.GetFarmedCount(Location.Home, Currency.Dash));
+            // $1,200 of storage power (at $4 a kWh) unpaid for eight days: entering forces the storage bill.
+            ElectricityUtils.AddUsedCount(ElectricityUtils.CounterType.Storage, 300_000_000_000L);
+            ElectricityUtils.SetLastPayTime(ElectricityUtils.CounterType.Storage, DateTime.UtcNow.Ticks - 8 * TimeSpan.TicksPerDay);
+            CurrencyUtils.AddMoneyCount(2000);
+            StandIn.Run(0.2f);
+            Assert.Contains("summText \"$1200\"", Screen());
+            Assert.DoesNotContain("cancelButton", Screen());
+            Tap("payButton");
+            Assert.Equal(800, CurrencyUtils.GetMoneyCount());
             Assert.Contains("farm10/numberText \"1\"", Screen());
 
             Tap("farm11/setupButton");
