@@ -1,3 +1,4 @@
+// The farm rooms' jobs: slots, mining, electricity, selling, the storage room and the map.
 using System;
 using System.IO;
 using System.Linq;
@@ -209,7 +210,7 @@ namespace BitcoinDealer.Tests
         public void FarmSellsForHalfItsBudgetShareOnlyAfterTheTutorialAllowsIt()
         {
             Load("HomeScene");
-            var farm = SavedInSlot(1, FarmType.Type1, Now, 2000);
+            SavedInSlot(1, FarmType.Type1, Now, 2000);
             StandIn.Step(0.1f);
             Tap("HUD/inventoryButton");
             Tap("InventoryView(Clone)/sellButton");
