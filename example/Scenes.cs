@@ -18,6 +18,8 @@ using Branovia.BitcoinDealer.App.Office;
 using Branovia.BitcoinDealer.App.PremShop;
 using Branovia.BitcoinDealer.App.Shop;
 using Branovia.BitcoinDealer.App.Tasks;
+using Branovia.BitcoinDealer.App.View;
+using Branovia.BitcoinDealer.App.View.Sounds;
 using Branovia.BitcoinDealer.Library.Common;
 using SimpleSQL;
 using UnityEngine;
@@ -111,6 +113,13 @@ namespace BitcoinDealer.Example
             }
             Set(scene.AddComponent<TaskController>(), "_taskViewPrefabs", taskViewPrefabs);
             Child(scene, "TaskParent").AddComponent<TaskParent>();
+            MenuDialogs(scene);
+            if (hud)
+            {
+                var postPrefabs = Child(scene, "PostPrefabs");
+                postPrefabs.SetActive(false);
+                PostDialogs(scene.GetComponent<BitcoinDialogContainer>(), postPrefabs);
+            }
             return scene;
         }
 
@@ -190,14 +199,81 @@ namespace BitcoinDealer.Example
             InventoryDialogs(scene);
         }
 
+        /// <summary>The shop: one shelf farm view per ShopSlot (top row drawn from the top), and the list and
+        /// confirm dialogs (the confirm card holds both a normal and a premium farm view).</summary>
         private static void ShopScene(GameObject scene)
         {
-            scene.AddComponent<ShopScene>();
+            var shelf = Child(scene, "Shelf");
+            var shop = Set(scene.AddComponent<ShopScene>(), "_farmViews", Array.ConvertAll((ShopSlot[]) Enum.GetValues(typeof(ShopSlot)), slot =>
+            {
+                var view = Set(Child(shelf, slot.ToString()).AddComponent<ShopFarmView>(), "_shopSlot", slot);
+                return Set(view, "_side", slot < ShopSlot.Bot1 ? FarmViewSide.Top : FarmViewSide.Bot);
+            }));
+            foreach (var button in new[] { "shopListButton", "premShopButton", "resetPurchaseTimeButton" })
+                Set(shop, "_" + button, Child(scene, button).AddComponent<ButtonSound>().GetComponent<Button>());
+            var prefabs = Child(scene, "ShopPrefabs");
+            prefabs.SetActive(false);
+            var dialogs = scene.GetComponent<BitcoinDialogContainer>();
+            var list = TypedListDialog<ShopListDialog>(prefabs, "_listView", typeof(ShopItemView), typeof(PackPremPurchaseView), typeof(DefaultPremPurchaseView));
+            list.AddComponent<DialogSounds>();
+            Set(dialogs, "_shopListDialog", list);
+            var confirm = Child(prefabs, "ShopConfirmDialog");
+            confirm.AddComponent<ShopConfirmDialog>();
+            confirm.AddComponent<DialogSounds>();
+            Child(confirm, "farm").AddComponent<ShopItemView>();
+            Child(confirm, "premFarm").AddComponent<DefaultPremPurchaseView>();
+            Set(dialogs, "_shopConfirmDialogPrefab", confirm);
+        }
+
+        /// <summary>The game menu and the premium shop with its list rows (default and pack), which every scene's menu
+        /// or premium offer opens; both play the dialog sounds.</summary>
+        private static void MenuDialogs(GameObject scene)
+        {
+            var prefabs = Child(scene, "MenuPrefabs");
+            prefabs.SetActive(false);
+            var menu = Child(prefabs, "menuDialog");
+            menu.AddComponent<GameMenuDialog>();
+            var premShop = TypedListDialog<PremPurchasesDialog>(prefabs, "_listView", typeof(DefaultPremPurchaseView), typeof(PackPremPurchaseView));
+            menu.AddComponent<DialogSounds>();
+            premShop.AddComponent<DialogSounds>();
+            Set(scene.GetComponent<BitcoinDialogContainer>(), "_menuDialog", menu);
+            Set(scene.GetComponent<BitcoinDialogContainer>(), "_premShopDialogDialog", premShop);
         }
 
         private static void StockExchangeScene(GameObject scene)
         {
             scene.AddComponent<ExchangeLocation>();
+            foreach (var currency in CurrencyItem.Cryptocurrencies)
+                Set(Child(scene, currency.ToString()).AddComponent<ExchangeItem>(), "_currency", currency);
+            Child(scene, "bankBalance").AddComponent<BankBalanceView>();
+            // The dialogs and the feed's row are templates under an inactive holder, as prefabs are.
+            var prefabs = Child(scene, "Prefabs");
+            prefabs.SetActive(false);
+            var updates = Child(scene, "rateUpdates");
+            var list = Child(updates, "list").AddComponent<Branovia.BitcoinDealer.Library.View.ListView>();
+            Set(list, "_itemPrefab", Child(prefabs, "rateUpdate").AddComponent<ExchangeRateUpdateView>().gameObject);
+            Set(updates.AddComponent<ExchangeRateUpdatesList>(), "_listView", list);
+
+            // A dialog's two count views share its number pad.
+            GameObject Dialog(MonoBehaviour dialog, string first, string second)
+            {
+                var keyboard = Child(dialog.gameObject, "keyboard");
+                var digits = new Button[10];
+                for (int i = 0; i < digits.Length; i++)
+                    digits[i] = Child(keyboard, i.ToString()).AddComponent<Button>();
+                var pad = Set(keyboard.AddComponent<Branovia.BitcoinDealer.Library.Dialogs.Keyboard>(), "_numberButtons", digits);
+                Set(dialog, "_keyboard", pad);
+                foreach (var name in new[] { first, second })
+                    Set(dialog, "_" + name, Set(Child(dialog.gameObject, name)
+                        .AddComponent<Branovia.BitcoinDealer.Library.View.KeyboardChooseCountView>(), "_keyboard", pad));
+                return dialog.gameObject;
+            }
+            var dialogs = scene.GetComponent<BitcoinDialogContainer>();
+            Set(dialogs, "_exchangeCountDialog",
+                Dialog(Child(prefabs, "ExchangeCountDialog").AddComponent<ExchangeCountDialog>(), "buyCountView", "sellCountView"));
+            // The exchange's bank: deposit and withdraw at the bank's own commission, not the PC's.
+            Set(dialogs, "_exchangeBankDialog",
+                Dialog(Child(prefabs, "ExchangeBankDialog").AddComponent<PcBankDialog>(), "withdrawCountView", "depositCountView"));
         }
 
         private static void ComputerScene(GameObject scene)
