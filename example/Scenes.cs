@@ -12,6 +12,7 @@ using Branovia.BitcoinDealer.App.DataSaving;
 using Branovia.BitcoinDealer.App.Exchange;
 using Branovia.BitcoinDealer.App.Farming;
 using Branovia.BitcoinDealer.App.Home;
+using Branovia.BitcoinDealer.App.Inventory;
 using Branovia.BitcoinDealer.App.Map;
 using Branovia.BitcoinDealer.App.Office;
 using Branovia.BitcoinDealer.App.PremShop;
@@ -150,6 +151,30 @@ namespace BitcoinDealer.Example
             var counter = Child(scene, "electricityCounter");
             counter.AddComponent<Image>();
             Set(counter.AddComponent<ElectricityCounterView>(), "_counterType", counterType);
+            // Per coin: the balance and what this room's farms have mined.
+            foreach (var currency in CurrencyItem.Cryptocurrencies)
+            {
+                var coin = Child(scene, currency.ToString());
+                var balance = Child(coin, "balance");
+                balance.AddComponent<Text>();
+                Set(balance.AddComponent<CurrenycBalanceView>(), "_currency", currency);
+                var farmed = Child(coin, "farmed");
+                farmed.AddComponent<Text>();
+                farmed.AddComponent<Branovia.BitcoinDealer.Library.View.LocalizedText>();
+                Set(farmed.AddComponent<FarmedCurrencyCountView>(), "_currency", currency);
+            }
+            InventoryDialogs(scene);
+        }
+
+        /// <summary>The inventory and the farm picker with the row templates of their lists (the HUD's
+        /// inventory button opens the inventory in every scene with a HUD).</summary>
+        private static void InventoryDialogs(GameObject scene)
+        {
+            var prefabs = Child(scene, "InventoryPrefabs");
+            prefabs.SetActive(false);
+            var dialogs = scene.GetComponent<BitcoinDialogContainer>();
+            Set(dialogs, "_inventoryDialogPrefab", TypedListDialog<InventoryDialog>(prefabs, "_listView", typeof(InventoryView), typeof(DefaultPremPurchaseView)));
+            Set(dialogs, "_selectInventoryDialogPrefab", TypedListDialog<SelectInventoryDialog>(prefabs, "_listView", typeof(SelectInventoryView)));
         }
 
         private static void CityScene(GameObject scene)
@@ -171,6 +196,7 @@ namespace BitcoinDealer.Example
                 cars[i] = car.AddComponent<Branovia.BitcoinDealer.Library.View.GameMovingObjectZ>();
             }
             Set(Child(scene, "Cars").AddComponent<CarsController>(), "_cars", cars);
+            InventoryDialogs(scene);
         }
 
         /// <summary>The shop: one shelf farm view per ShopSlot (top row drawn from the top), and the list and
