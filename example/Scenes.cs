@@ -12,11 +12,14 @@ using Branovia.BitcoinDealer.App.DataSaving;
 using Branovia.BitcoinDealer.App.Exchange;
 using Branovia.BitcoinDealer.App.Farming;
 using Branovia.BitcoinDealer.App.Home;
+using Branovia.BitcoinDealer.App.Inventory;
 using Branovia.BitcoinDealer.App.Map;
 using Branovia.BitcoinDealer.App.Office;
 using Branovia.BitcoinDealer.App.PremShop;
 using Branovia.BitcoinDealer.App.Shop;
 using Branovia.BitcoinDealer.App.Tasks;
+using Branovia.BitcoinDealer.App.View;
+using Branovia.BitcoinDealer.App.View.Sounds;
 using Branovia.BitcoinDealer.Library.Common;
 using SimpleSQL;
 using UnityEngine;
@@ -110,6 +113,13 @@ namespace BitcoinDealer.Example
             }
             Set(scene.AddComponent<TaskController>(), "_taskViewPrefabs", taskViewPrefabs);
             Child(scene, "TaskParent").AddComponent<TaskParent>();
+            MenuDialogs(scene);
+            if (hud)
+            {
+                var postPrefabs = Child(scene, "PostPrefabs");
+                postPrefabs.SetActive(false);
+                PostDialogs(scene.GetComponent<BitcoinDialogContainer>(), postPrefabs);
+            }
             return scene;
         }
 
@@ -141,6 +151,30 @@ namespace BitcoinDealer.Example
             var counter = Child(scene, "electricityCounter");
             counter.AddComponent<Image>();
             Set(counter.AddComponent<ElectricityCounterView>(), "_counterType", counterType);
+            // Per coin: the balance and what this room's farms have mined.
+            foreach (var currency in CurrencyItem.Cryptocurrencies)
+            {
+                var coin = Child(scene, currency.ToString());
+                var balance = Child(coin, "balance");
+                balance.AddComponent<Text>();
+                Set(balance.AddComponent<CurrenycBalanceView>(), "_currency", currency);
+                var farmed = Child(coin, "farmed");
+                farmed.AddComponent<Text>();
+                farmed.AddComponent<Branovia.BitcoinDealer.Library.View.LocalizedText>();
+                Set(farmed.AddComponent<FarmedCurrencyCountView>(), "_currency", currency);
+            }
+            InventoryDialogs(scene);
+        }
+
+        /// <summary>The inventory and the farm picker with the row templates of their lists (the HUD's
+        /// inventory button opens the inventory in every scene with a HUD).</summary>
+        private static void InventoryDialogs(GameObject scene)
+        {
+            var prefabs = Child(scene, "InventoryPrefabs");
+            prefabs.SetActive(false);
+            var dialogs = scene.GetComponent<BitcoinDialogContainer>();
+            Set(dialogs, "_inventoryDialogPrefab", TypedListDialog<InventoryDialog>(prefabs, "_listView", typeof(InventoryView), typeof(DefaultPremPurchaseView)));
+            Set(dialogs, "_selectInventoryDialogPrefab", TypedListDialog<SelectInventoryDialog>(prefabs, "_listView", typeof(SelectInventoryView)));
         }
 
         private static void CityScene(GameObject scene)
@@ -162,11 +196,48 @@ namespace BitcoinDealer.Example
                 cars[i] = car.AddComponent<Branovia.BitcoinDealer.Library.View.GameMovingObjectZ>();
             }
             Set(Child(scene, "Cars").AddComponent<CarsController>(), "_cars", cars);
+            InventoryDialogs(scene);
         }
 
+        /// <summary>The shop: one shelf farm view per ShopSlot (top row drawn from the top), and the list and
+        /// confirm dialogs (the confirm card holds both a normal and a premium farm view).</summary>
         private static void ShopScene(GameObject scene)
         {
-            scene.AddComponent<ShopScene>();
+            var shelf = Child(scene, "Shelf");
+            var shop = Set(scene.AddComponent<ShopScene>(), "_farmViews", Array.ConvertAll((ShopSlot[]) Enum.GetValues(typeof(ShopSlot)), slot =>
+            {
+                var view = Set(Child(shelf, slot.ToString()).AddComponent<ShopFarmView>(), "_shopSlot", slot);
+                return Set(view, "_side", slot < ShopSlot.Bot1 ? FarmViewSide.Top : FarmViewSide.Bot);
+            }));
+            foreach (var button in new[] { "shopListButton", "premShopButton", "resetPurchaseTimeButton" })
+                Set(shop, "_" + button, Child(scene, button).AddComponent<ButtonSound>().GetComponent<Button>());
+            var prefabs = Child(scene, "ShopPrefabs");
+            prefabs.SetActive(false);
+            var dialogs = scene.GetComponent<BitcoinDialogContainer>();
+            var list = TypedListDialog<ShopListDialog>(prefabs, "_listView", typeof(ShopItemView), typeof(PackPremPurchaseView), typeof(DefaultPremPurchaseView));
+            list.AddComponent<DialogSounds>();
+            Set(dialogs, "_shopListDialog", list);
+            var confirm = Child(prefabs, "ShopConfirmDialog");
+            confirm.AddComponent<ShopConfirmDialog>();
+            confirm.AddComponent<DialogSounds>();
+            Child(confirm, "farm").AddComponent<ShopItemView>();
+            Child(confirm, "premFarm").AddComponent<DefaultPremPurchaseView>();
+            Set(dialogs, "_shopConfirmDialogPrefab", confirm);
+        }
+
+        /// <summary>The game menu and the premium shop with its list rows (default and pack), which every scene's menu
+        /// or premium offer opens; both play the dialog sounds.</summary>
+        private static void MenuDialogs(GameObject scene)
+        {
+            var prefabs = Child(scene, "MenuPrefabs");
+            prefabs.SetActive(false);
+            var menu = Child(prefabs, "menuDialog");
+            menu.AddComponent<GameMenuDialog>();
+            var premShop = TypedListDialog<PremPurchasesDialog>(prefabs, "_listView", typeof(DefaultPremPurchaseView), typeof(PackPremPurchaseView));
+            menu.AddComponent<DialogSounds>();
+            premShop.AddComponent<DialogSounds>();
+            Set(scene.GetComponent<BitcoinDialogContainer>(), "_menuDialog", menu);
+            Set(scene.GetComponent<BitcoinDialogContainer>(), "_premShopDialogDialog", premShop);
         }
 
         private static void StockExchangeScene(GameObject scene)
@@ -285,6 +356,16 @@ namespace BitcoinDealer.Example
         private static void OfficeScene(GameObject scene)
         {
             scene.AddComponent<OfficeScene>();
+            var prefabs = Child(scene, "Prefabs");
+            prefabs.SetActive(false);
+            var dialogs = scene.GetComponent<BitcoinDialogContainer>();
+            Set(dialogs, "_officeOrdersDialog", TypedListDialog<OfficeOrdersListDialog>(prefabs, "_listView",
+                typeof(OfficeOrderListView), typeof(OfficePackageListView)));
+            Set(dialogs, "_officeInventoryDialog", TypedListDialog<OfficeInventoryDialog>(prefabs, "_packagesList", typeof(OfficeInventoryView)));
+            var requests = Child(prefabs, "OfficeRequestListDialog");
+            var list = Child(requests, "list").AddComponent<Branovia.BitcoinDealer.Library.View.ListView>();
+            Set(list, "_itemPrefab", Child(prefabs, "OfficeRequestListView").AddComponent<OfficeRequestListView>().gameObject);
+            Set(dialogs, "_officeRequestsDialog", Set(requests.AddComponent<OfficeRequestListDialog>(), "_requestsList", list).gameObject);
         }
 
         private static void BetScene(GameObject scene)
