@@ -3,8 +3,10 @@ using System.IO;
 using System.Linq;
 using BitcoinDealer.Example;
 using Branovia.BitcoinDealer.App.Currencies;
+using Branovia.BitcoinDealer.App.Inventory;
 using Branovia.BitcoinDealer.App.Tasks;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 namespace BitcoinDealer.Tests
@@ -38,6 +40,11 @@ namespace BitcoinDealer.Tests
             return string.Join("\n", Host.Show());
         }
 
+        private static void Click(string path)
+        {
+            Assert.Empty(Host.Click(path));
+        }
+
         /// <summary>The text of the task on screen, or null.</summary>
         private static string TaskText()
         {
@@ -48,7 +55,7 @@ namespace BitcoinDealer.Tests
         /// <summary>Clicks the task view's action (or skip) button.</summary>
         private static void ClickTask(string button = "actionButton")
         {
-            Host.Click(Host.Show().Select(l => l.Split(' ')[0]).Single(p => p.StartsWith("Scene/TaskParent/") && p.EndsWith("/" + button)));
+            Click(Host.Show().Select(l => l.Split(' ')[0]).Single(p => p.StartsWith("Scene/TaskParent/") && p.EndsWith("/" + button)));
         }
 
         /// <summary>Marks the tasks up to the given one completed, as a game that got so far has them.</summary>
@@ -60,11 +67,11 @@ namespace BitcoinDealer.Tests
 
         private static void Deposit(string digits)
         {
-            Host.Click(Bank + "/depositViewButton");
-            Host.Click(Bank + "/depositCountView/keyboardButton");
+            Click(Bank + "/depositViewButton");
+            Click(Bank + "/depositCountView/keyboardButton");
             foreach (var digit in digits)
-                Host.Click(Bank + "/keyboard/" + digit);
-            Host.Click(Bank + "/acceptButton");
+                Click(Bank + "/keyboard/" + digit);
+            Click(Bank + "/acceptButton");
         }
 
         [Fact]
@@ -82,16 +89,48 @@ namespace BitcoinDealer.Tests
             Load("CityScene");
             Assert.StartsWith("\"This is the city map.", TaskText());
 
-            CompletedUpTo(Task.ShopBuyFarms);
+            Assert.Empty(StandIn.Errors);
+        }
+
+        [Fact]
+        public void BuyingTwoFarmsInTheShopThenOpeningTheInventoryAndFillingTwoSlotsAtHomeAreTheShopAndHomeSteps()
+        {
+            Load("HomeScene");
+            CompletedUpTo(Task.ShopItemInfo);
+            CurrencyUtils.AddMoneyCount(3000);
+            Load("ShopScene");
+            Assert.Equal("\"Buy two farms. Reward: $500\"", TaskText());
+            Click("Scene/Shelf/Bot2");
+            Click("Scene/ShopConfirmDialog(Clone)/farm/buyButton");
+            Assert.False(TaskUtils.IsTaskCompleted(Task.ShopBuyFarms));
+            Click("Scene/Shelf/Bot4");
+            Click("Scene/ShopConfirmDialog(Clone)/farm/buyButton");
+            Assert.True(TaskUtils.IsTaskCompleted(Task.ShopBuyFarms));
+            Assert.Null(TaskText());
+            Assert.Equal(500, CurrencyUtils.GetMoneyCount());
+
             Load("HomeScene");
             Assert.Equal("\"Open your inventory.\"", TaskText());
             ClickTask();
-            Assert.Contains("Scene/inventoryDialogPrefab(Clone)", Screen());
+            Assert.NotNull(Object.FindObjectOfType<InventoryDialog>());
             Assert.StartsWith("\"All your farms are kept here.", TaskText());
             ClickTask();
             Assert.True(TaskUtils.IsTaskCompleted(Task.HomeOpenInventory) && TaskUtils.IsTaskCompleted(Task.HomeInventoryInfo));
-            Assert.DoesNotContain("Scene/inventoryDialogPrefab(Clone)", Screen());
+            Assert.Null(Object.FindObjectOfType<InventoryDialog>());
             Assert.Equal("\"Put two farms into slots. Reward: $500\"", TaskText());
+            ClickTask();
+            foreach (var slot in new[] { Task.HomeApplyFarmsSlot1, Task.HomeApplyFarmsSlot2 })
+            {
+                ClickTask();
+                Click(Host.Show().Select(l => l.Split(' ')[0]).First(p => p.Contains("/SelectInventoryView(Clone)") && p.EndsWith("/selectButton")));
+                Assert.True(TaskUtils.IsTaskCompleted(slot));
+            }
+            Assert.True(TaskUtils.IsTaskCompleted(Task.HomeApplyFarms));
+            Assert.Equal(2, InventoryUtils.GetWorkingFarms().Count());
+            Assert.Equal(1000, CurrencyUtils.GetMoneyCount());
+            Assert.Null(TaskText());
+            Load("Computer");
+            Assert.StartsWith("\"This is your computer.", TaskText());
             Assert.Empty(StandIn.Errors);
         }
 
@@ -119,7 +158,7 @@ namespace BitcoinDealer.Tests
             Assert.Equal("\"Open the exchange.\"", TaskText());
             Assert.Equal(1000, CurrencyUtils.GetBankMoneyCount());
             Assert.Equal(10000 - 1000 - 20 + 500, CurrencyUtils.GetMoneyCount());
-            Host.Click("Scene/bankWithdrawDialog");
+            Click("Scene/bankWithdrawDialog");
             Deposit("100");
             Assert.Equal(10000 - 1100 - 22 + 500, CurrencyUtils.GetMoneyCount());
             Assert.Empty(StandIn.Errors);
@@ -153,10 +192,13 @@ namespace BitcoinDealer.Tests
             Assert.True(TaskUtils.SellFarmAllowed());
             Assert.False(TaskUtils.BankActionsLocked());
             Assert.Equal(0, CurrencyUtils.GetMoneyCount());
+            Load("ShopScene");
+            Assert.Null(TaskText());
+            Assert.NotNull(Host.Find("Scene/Shelf/Top1"));
             Load("Computer");
             Assert.Null(TaskText());
             CurrencyUtils.AddMoneyCount(5000);
-            Host.Click("Scene/bankWithdrawDialog");
+            Click("Scene/bankWithdrawDialog");
             Deposit("2000");
             Assert.Equal(2000, CurrencyUtils.GetBankMoneyCount());
             Assert.Empty(StandIn.Errors);
