@@ -101,6 +101,7 @@ namespace BitcoinDealer.Example
             Set(scene.AddComponent<PremPurchaseSpritesContainer>(), "_sprites", Sprites(typeof(PremPurchase)));
             if (hud)
                 Child(scene, "HUD").AddComponent<CommonInterface>();
+            // The task views, one per TaskViewType (text ones carry a TextTaskView), are templates under an inactive holder.
             var taskViewPrefabs = new GameObject[Enum.GetValues(typeof(TaskViewType)).Length];
             var prefabs = Child(scene, "TaskViewPrefabs");
             prefabs.SetActive(false);
