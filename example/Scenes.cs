@@ -119,6 +119,7 @@ namespace BitcoinDealer.Example
                 var postPrefabs = Child(scene, "PostPrefabs");
                 postPrefabs.SetActive(false);
                 PostDialogs(scene.GetComponent<BitcoinDialogContainer>(), postPrefabs);
+                InventoryDialogs(scene);
             }
             return scene;
         }
@@ -163,7 +164,6 @@ namespace BitcoinDealer.Example
                 farmed.AddComponent<Branovia.BitcoinDealer.Library.View.LocalizedText>();
                 Set(farmed.AddComponent<FarmedCurrencyCountView>(), "_currency", currency);
             }
-            InventoryDialogs(scene);
         }
 
         /// <summary>The inventory and the farm picker with the row templates of their lists (the HUD's
@@ -196,7 +196,6 @@ namespace BitcoinDealer.Example
                 cars[i] = car.AddComponent<Branovia.BitcoinDealer.Library.View.GameMovingObjectZ>();
             }
             Set(Child(scene, "Cars").AddComponent<CarsController>(), "_cars", cars);
-            InventoryDialogs(scene);
         }
 
         /// <summary>The shop: one shelf farm view per ShopSlot (top row drawn from the top), and the list and
