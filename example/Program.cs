@@ -14,8 +14,13 @@ namespace BitcoinDealer.Example
     {
         private const float FrameTime = 1f / 30f;
 
+        /// <summary>Where the rates requests go unless WEB_REQUEST_HOSTS says otherwise: the local rates service.</summary>
+        private const string LocalRatesService = "min-api.cryptocompare.com=http://127.0.0.1:5080";
+
         public static int Main(string[] args)
         {
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("WEB_REQUEST_HOSTS")))
+                Environment.SetEnvironmentVariable("WEB_REQUEST_HOSTS", LocalRatesService);
             SceneTable.Install();
             StandIn.LoadSceneNow(args.Length > 0 ? args[0] : "HomeScene");
             StandIn.Step(FrameTime);
