@@ -257,15 +257,10 @@ namespace BitcoinDealer.Example
             // A dialog's two count views share its number pad.
             GameObject Dialog(MonoBehaviour dialog, string first, string second)
             {
-                var keyboard = Child(dialog.gameObject, "keyboard");
-                var digits = new Button[10];
-                for (int i = 0; i < digits.Length; i++)
-                    digits[i] = Child(keyboard, i.ToString()).AddComponent<Button>();
-                var pad = Set(keyboard.AddComponent<Branovia.BitcoinDealer.Library.Dialogs.Keyboard>(), "_numberButtons", digits);
+                var pad = NumberPad(dialog.gameObject);
                 Set(dialog, "_keyboard", pad);
                 foreach (var name in new[] { first, second })
-                    Set(dialog, "_" + name, Set(Child(dialog.gameObject, name)
-                        .AddComponent<Branovia.BitcoinDealer.Library.View.KeyboardChooseCountView>(), "_keyboard", pad));
+                    Set(dialog, "_" + name, CountView(dialog.gameObject, name, pad));
                 return dialog.gameObject;
             }
             var dialogs = scene.GetComponent<BitcoinDialogContainer>();
@@ -379,20 +374,16 @@ namespace BitcoinDealer.Example
                 var list = Child(parent, "list").AddComponent<Branovia.BitcoinDealer.Library.View.ListView>();
                 return Set(list, "_itemPrefab", Child(prefabs, typeof(TItem).Name).AddComponent<TItem>().gameObject);
             }
-            Branovia.BitcoinDealer.Library.View.KeyboardChooseCountView CountView(GameObject parent, string name)
+            // Each count view has a number pad of its own.
+            Branovia.BitcoinDealer.Library.View.KeyboardChooseCountView PadView(GameObject parent, string name)
             {
-                var view = Child(parent, name).AddComponent<Branovia.BitcoinDealer.Library.View.KeyboardChooseCountView>();
-                var keyboard = Child(view.gameObject, "keyboard").AddComponent<Branovia.BitcoinDealer.Library.Dialogs.Keyboard>();
-                var keys = new Button[10];
-                for (int i = 0; i < keys.Length; i++)
-                    keys[i] = Child(keyboard.gameObject, "key" + i).AddComponent<Button>();
-                Set(keyboard, "_numberButtons", keys);
-                return Set(view, "_keyboard", keyboard);
+                var view = CountView(parent, name, null);
+                return Set(view, "_keyboard", NumberPad(view.gameObject));
             }
 
             var betDialog = Child(prefabs, "BetDialog").AddComponent<BetDialog>();
-            Set(betDialog, "_betValueView", CountView(betDialog.gameObject, "betValueView"));
-            Set(betDialog, "_forecastView", CountView(betDialog.gameObject, "forecastView"));
+            Set(betDialog, "_betValueView", PadView(betDialog.gameObject, "betValueView"));
+            Set(betDialog, "_forecastView", PadView(betDialog.gameObject, "forecastView"));
             var betListDialog = Child(prefabs, "BetListDialog").AddComponent<BetListDialog>();
             Set(betListDialog, "_betsList", List<BetListView>(betListDialog.gameObject));
             Set(scene.GetComponent<BitcoinDialogContainer>(), "_betDialog", betDialog.gameObject);

@@ -3,7 +3,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Threading;
 using BitcoinDealer.Example;
@@ -23,7 +22,7 @@ namespace BitcoinDealer.Tests
         private const string Rates = "0 BTC 7000\n0 ETH 400\n0 LTC 115\n0 DASH 302\n0 XMR 170\n";
 
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "bd-bet-" + Guid.NewGuid());
-        private readonly int _port = FreePort();
+        private readonly int _port = TestSetup.FreePort();
         private HttpListener _service;
 
         public BookmakerTests()
@@ -40,14 +39,6 @@ namespace BitcoinDealer.Tests
             TestSetup.Init();
         }
 
-        private static int FreePort()
-        {
-            var socket = new TcpListener(IPAddress.Loopback, 0);
-            socket.Start();
-            var port = ((IPEndPoint) socket.LocalEndpoint).Port;
-            socket.Stop();
-            return port;
-        }
 
         private void StartService()
         {
@@ -83,7 +74,7 @@ namespace BitcoinDealer.Tests
         {
             Host.Click(countView + "/keyboardButton");
             foreach (var digit in digits)
-                Host.Click(countView + "/keyboard/key" + digit);
+                Host.Click(countView + "/keyboard/" + digit);
         }
 
         private static Bet AddBet(BetType type, Currency currency, long forecast, long startTime)

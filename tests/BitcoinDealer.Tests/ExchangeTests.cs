@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using BitcoinDealer.Example;
 using Branovia.BitcoinDealer.App;
@@ -32,14 +30,6 @@ namespace BitcoinDealer.Tests
             TestSetup.Init();
         }
 
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint) listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
 
         /// <summary>Starts the game in the exchange scene (Awake and OnEnable only) and gives its rates.</summary>
         private static GameOptions Start()
@@ -125,7 +115,7 @@ namespace BitcoinDealer.Tests
             string table = Path.Combine(Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH"), "rates.txt");
             Directory.CreateDirectory(Path.GetDirectoryName(table));
             File.WriteAllText(table, "0 BTC 20000.4\n0 ETH 1000\n0 LTC 100\n0 DASH 302\n0 XMR 180\n");
-            string prefix = "http://127.0.0.1:" + FreePort() + "/";
+            string prefix = "http://127.0.0.1:" + TestSetup.FreePort() + "/";
             var service = RatesServer.Start(prefix, table);
             Environment.SetEnvironmentVariable("WEB_REQUEST_HOSTS", "min-api.cryptocompare.com=" + prefix);
             var options = Start();

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using BitcoinDealer.Example;
 using Branovia.BitcoinDealer.App;
@@ -17,6 +19,16 @@ namespace BitcoinDealer.Tests
         internal static void Init()
         {
             Environment.SetEnvironmentVariable("WEB_REQUEST_HOSTS", "min-api.cryptocompare.com=http://127.0.0.1:9");
+        }
+
+        /// <summary>A loopback port free at the time of asking, for a rates service a test starts.</summary>
+        internal static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint) listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
         }
     }
 
