@@ -4,7 +4,6 @@
  */
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using System.Threading;
@@ -62,10 +61,10 @@ namespace BitcoinDealer.Example
         /// <summary>Runs frames in real time for the given number of seconds.</summary>
         public static void Wait(float seconds)
         {
-            var clock = Stopwatch.StartNew();
-            while (clock.Elapsed.TotalSeconds < seconds && !StandIn.QuitRequested)
+            double end = Program.Clock.Elapsed.TotalSeconds + seconds;
+            while (Program.Clock.Elapsed.TotalSeconds < end && !StandIn.QuitRequested)
             {
-                Program.RunRealTime(clock);
+                Program.RunRealTime();
                 Thread.Sleep(5);
             }
         }

@@ -25,7 +25,6 @@ namespace BitcoinDealer.Example
             StandIn.LoadSceneNow(args.Length > 0 ? args[0] : "HomeScene");
             StandIn.Step(FrameTime);
             Console.WriteLine("Scene " + StandIn.ActiveScene.name + " loaded. Commands: show, click PATH, drag PATH DX, wait SECONDS, back, focus on|off, quit");
-            var clock = Stopwatch.StartNew();
             Task<string> input = Task.Run(Console.ReadLine);
             while (!StandIn.QuitRequested)
             {
@@ -34,23 +33,27 @@ namespace BitcoinDealer.Example
                     string line = input.Result;
                     if (line == null)
                         break;
+                    StandIn.Step(FrameTime);
                     foreach (var output in Host.Execute(line))
                         Console.WriteLine(output);
                     input = Task.Run(Console.ReadLine);
                     continue;
                 }
-                RunRealTime(clock);
+                RunRealTime();
                 Thread.Sleep(10);
             }
             Application.Quit();
             return 0;
         }
 
+        /// <summary>The one real-time clock of the frame loop and of the host's waits.</summary>
+        internal static readonly Stopwatch Clock = Stopwatch.StartNew();
+
         private static double _lastFrame;
 
-        internal static void RunRealTime(Stopwatch clock)
+        internal static void RunRealTime()
         {
-            double now = clock.Elapsed.TotalSeconds;
+            double now = Clock.Elapsed.TotalSeconds;
             if (now - _lastFrame < FrameTime)
                 return;
             StandIn.Step((float) Math.Min(now - _lastFrame, 0.25));

@@ -65,7 +65,7 @@ namespace UnityEngine
                 {
                     var e = a._pending[0];
                     a._pending.RemoveAt(0);
-                    a.gameObject.SendMessage(e.functionName);
+                    StandIn.SendMessage(a.gameObject, e.functionName, null);
                 }
                 if (a._pending.Count == 0 && a._time >= (a.clip == null ? 0 : a.clip.length))
                     Playing.Remove(a);
@@ -75,13 +75,9 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        private readonly Dictionary<int, int> _integers = new Dictionary<int, int>();
-
         public static int StringToHash(string name) { return name.GetHashCode(); }
 
-        public void SetInteger(int id, int value) { _integers[id] = value; }
-
-        public int GetInteger(int id) { return _integers.TryGetValue(id, out var v) ? v : 0; }
+        public void SetInteger(int id, int value) { }
     }
 
     public class Renderer : Component

@@ -66,7 +66,6 @@ namespace UnityEngine
             Time.Reset();
             PlayerPrefs.Reload();
             SceneManager.ClearHandlers();
-            Application._focused = true;
         }
 
         public static IEnumerable<GameObject> RootObjects => Roots.Where(r => !r._destroyed).ToList();
@@ -532,11 +531,6 @@ namespace UnityEngine
             Invocations.RemoveAll(i => i.Owner == owner && (method == null || i.Method == method));
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return Invocations.Any(i => i.Owner == owner && i.Method == method);
-        }
-
         private static void RunInvocations()
         {
             foreach (var i in Invocations.ToList())
@@ -654,7 +648,6 @@ namespace UnityEngine
 
         public static void SetFocus(bool focus)
         {
-            Application._focused = focus;
             foreach (var b in FindAll<MonoBehaviour>().Where(b => b._awoken).ToList())
                 Call(b, "OnApplicationFocus", focus);
         }

@@ -155,8 +155,6 @@ namespace UnityEngine
             foreach (var child in go.transform._children.ToList())
                 Collect(child.gameObject, includeInactive, list);
         }
-
-        public void SendMessage(string methodName, object value = null) { StandIn.SendMessage(this, methodName, value); }
     }
 
     public class Component : Object
@@ -176,8 +174,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) { return _go.GetComponentInChildren<T>(includeInactive); }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return _go.GetComponentsInChildren<T>(includeInactive); }
-
-        public void SendMessage(string methodName, object value = null) { _go.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
@@ -220,12 +216,9 @@ namespace UnityEngine
 
         public void CancelInvoke(string methodName) { StandIn.CancelInvoke(this, methodName); }
 
-        public bool IsInvoking(string methodName) { return StandIn.IsInvoking(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform _parent;
         internal readonly List<Transform> _children = new List<Transform>();
@@ -240,8 +233,6 @@ namespace UnityEngine
         public int childCount => _children.Count;
 
         public Transform GetChild(int index) { return _children[index]; }
-
-        public IEnumerator GetEnumerator() { return _children.ToList().GetEnumerator(); }
 
         public void SetParent(Transform newParent) { SetParent(newParent, true); }
 
@@ -280,8 +271,6 @@ namespace UnityEngine
         }
 
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
         public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
 

@@ -31,8 +31,6 @@ namespace UnityEngine.Events
 
         public void RemoveListener(UnityAction call) { _listeners.Remove(call); }
 
-        public void RemoveAllListeners() { _listeners.Clear(); }
-
         public void Invoke()
         {
             foreach (var listener in _listeners.ToList())
@@ -61,7 +59,6 @@ namespace UnityEngine.EventSystems
         public int pointerId;
         public Vector2 position;
         public Vector2 delta;
-        public Vector2 pressPosition;
     }
 
     public interface IEventSystemHandler
@@ -184,8 +181,6 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName) { StandIn.RequestScene(sceneName); }
 
-        public static Scene GetActiveScene() { return StandIn.ActiveScene; }
-
         internal static void RaiseLoaded(Scene scene) { sceneLoaded?.Invoke(scene, LoadSceneMode.Single); }
 
         internal static void RaiseUnloaded(Scene scene) { sceneUnloaded?.Invoke(scene); }
@@ -212,7 +207,7 @@ namespace UnityEngine.Networking
         public override bool isDone => Task.IsCompleted;
     }
 
-    public class UnityWebRequest : IDisposable
+    public class UnityWebRequest
     {
         private static readonly HttpClient Client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
@@ -224,14 +219,10 @@ namespace UnityEngine.Networking
 
         public bool isHttpError { get; private set; }
 
-        public long responseCode { get; private set; }
-
-        public string error { get; private set; }
-
         public static UnityWebRequest Get(string uri) { return new UnityWebRequest { url = uri }; }
 
         /// <summary>The address a request really goes to, after the WEB_REQUEST_HOSTS setting.</summary>
-        public static string Redirect(string uri)
+        private static string Redirect(string uri)
         {
             string hosts = Environment.GetEnvironmentVariable("WEB_REQUEST_HOSTS");
             if (string.IsNullOrEmpty(hosts))
@@ -256,19 +247,13 @@ namespace UnityEngine.Networking
             try
             {
                 var response = await Client.GetAsync(Redirect(url)).ConfigureAwait(false);
-                responseCode = (long) response.StatusCode;
                 downloadHandler.text = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                 isHttpError = !response.IsSuccessStatusCode;
-                if (isHttpError)
-                    error = "HTTP/1.1 " + responseCode;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 isNetworkError = true;
-                error = e.Message;
             }
         }
-
-        public void Dispose() { }
     }
 }

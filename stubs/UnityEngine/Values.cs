@@ -23,8 +23,6 @@ namespace UnityEngine
             this.y = y;
         }
 
-        public static Vector2 zero => new Vector2(0, 0);
-
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
 
         public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
@@ -212,8 +210,6 @@ namespace UnityEngine
 
         public static void InitState(int seed) { _random = new System.Random(seed); }
 
-        public static float value => (float) _random.NextDouble();
-
         /// <summary>A float in [min, max], both ends included.</summary>
         public static float Range(float min, float max) { return min + (float) _random.NextDouble() * (max - min); }
 
@@ -256,8 +252,6 @@ namespace UnityEngine
     {
         public static void Log(object message) { Console.WriteLine(message); }
 
-        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
-
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 
         public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
@@ -265,8 +259,6 @@ namespace UnityEngine
 
     public static class Application
     {
-        internal static bool _focused = true;
-
         public static string persistentDataPath
         {
             get
@@ -278,8 +270,6 @@ namespace UnityEngine
                 return path;
             }
         }
-
-        public static bool isFocused => _focused;
 
         public static void OpenURL(string url) { Console.WriteLine("OpenURL " + url); }
 
@@ -317,21 +307,9 @@ namespace UnityEngine
 
         public static void Save() { File.WriteAllText(_path ?? Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"), JsonConvert.SerializeObject(Values)); }
 
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-
-        public static void DeleteKey(string key)
-        {
-            if (Values.Remove(key))
-                Save();
-        }
-
         public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out var v) ? Convert.ToInt32(v) : defaultValue; }
 
         public static void SetInt(string key, int value) { Set(key, value); }
-
-        public static float GetFloat(string key, float defaultValue = 0f) { return Values.TryGetValue(key, out var v) ? Convert.ToSingle(v) : defaultValue; }
-
-        public static void SetFloat(string key, float value) { Set(key, value); }
 
         public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out var v) ? Convert.ToString(v) : defaultValue; }
 
