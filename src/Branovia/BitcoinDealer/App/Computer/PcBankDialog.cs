@@ -89,7 +89,7 @@ namespace Branovia.BitcoinDealer.App.Computer
             }
             else
             {
-                _depositCountView.Setup(1, 0, Tasks.TaskUtils.GetBankMaxDepositValue(), null);
+                _depositCountView.Setup(1, 0, Math.Min(Tasks.TaskUtils.GetBankMaxDepositValue(), Math.Max(0, (long)(money / (1.0d + GetCommissionPart())))), null);
             }
 
             _acceptButton.onClick.AddListener(delegate
