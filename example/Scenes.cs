@@ -99,8 +99,9 @@ namespace BitcoinDealer.Example
             Set(scene.AddComponent<FarmSpritesContainer>(), "_botFarmSprites", Sprites(typeof(FarmType)));
             Set(scene.GetComponent<FarmSpritesContainer>(), "_topFarmSprites", Sprites(typeof(FarmType)));
             Set(scene.AddComponent<PremPurchaseSpritesContainer>(), "_sprites", Sprites(typeof(PremPurchase)));
+            // The HUD's inventory button only in the farm rooms, where its Apply can place a farm (FarmRoom gives it).
             if (hud)
-                Child(scene, "HUD").AddComponent<CommonInterface>();
+                Set(Child(scene, "HUD").AddComponent<CommonInterface>(), "_inventoryButton", null);
             // The task views, one per TaskViewType (text ones carry a TextTaskView), are templates under an inactive holder.
             var taskViewPrefabs = new GameObject[Enum.GetValues(typeof(TaskViewType)).Length];
             var prefabs = Child(scene, "TaskViewPrefabs");
@@ -120,7 +121,6 @@ namespace BitcoinDealer.Example
                 var postPrefabs = Child(scene, "PostPrefabs");
                 postPrefabs.SetActive(false);
                 PostDialogs(scene.GetComponent<BitcoinDialogContainer>(), postPrefabs);
-                InventoryDialogs(scene);
             }
             return scene;
         }
@@ -135,6 +135,9 @@ namespace BitcoinDealer.Example
         /// controller), the controller with a farm sample per FarmType, and the electricity counter.</summary>
         private static void FarmRoom(GameObject scene, int firstSlot, int count, ElectricityUtils.CounterType counterType)
         {
+            var hud = scene.GetComponentInChildren<CommonInterface>();
+            Set(hud, "_inventoryButton", Child(hud.gameObject, "inventoryButton").AddComponent<Button>());
+            InventoryDialogs(scene);
             var views = Child(scene, "FarmViews");
             for (int slot = firstSlot; slot < firstSlot + count; slot++)
                 Set(Child(views, "farm" + slot).AddComponent<FarmView>(), "_baseSlot", slot);
@@ -168,7 +171,7 @@ namespace BitcoinDealer.Example
         }
 
         /// <summary>The inventory and the farm picker with the row templates of their lists (the HUD's
-        /// inventory button opens the inventory in every scene with a HUD).</summary>
+        /// inventory button opens the inventory in the farm rooms).</summary>
         private static void InventoryDialogs(GameObject scene)
         {
             var prefabs = Child(scene, "InventoryPrefabs");

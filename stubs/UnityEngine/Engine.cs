@@ -25,6 +25,7 @@ namespace UnityEngine
         private static readonly Dictionary<(Type, string), MethodInfo> Methods = new Dictionary<(Type, string), MethodInfo>();
         private static readonly Dictionary<Type, FieldInfo[]> Fields = new Dictionary<Type, FieldInfo[]>();
         private static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>();
+        private static readonly HashSet<(Object, string)> EmptyFields = new HashSet<(Object, string)>();
         private static int _suspended;
         private static float _fixedTime;
         private static string _pendingScene;
@@ -58,6 +59,7 @@ namespace UnityEngine
             DestroyQueue.Clear();
             KeysDown.Clear();
             Errors.Clear();
+            EmptyFields.Clear();
             _suspended = 0;
             _fixedTime = 0;
             _pendingScene = null;
@@ -231,6 +233,9 @@ namespace UnityEngine
             return Fields[type] = list.ToArray();
         }
 
+        /// <summary>A field the scene leaves empty (None in its file): the blank content does not fill it.</summary>
+        public static void LeaveEmpty(Component component, string field) { EmptyFields.Add((component, field)); }
+
         private static void FillBlanks(GameObject go, MonoBehaviour only = null)
         {
             foreach (var c in go._components.OfType<MonoBehaviour>().ToList())
@@ -243,7 +248,7 @@ namespace UnityEngine
                     if (!typeof(Object).IsAssignableFrom(ft) || ft.IsAbstract)
                         continue;
                     var value = f.GetValue(c) as Object;
-                    if (value != null)
+                    if (value != null || EmptyFields.Contains((c, f.Name)))
                         continue;
                     if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
                     {

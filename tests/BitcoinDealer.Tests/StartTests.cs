@@ -91,6 +91,7 @@ namespace BitcoinDealer.Tests
             Assert.Equal("HomeScene", StandIn.ActiveScene.name);
             Click("Scene/HUD/mapButton");
             Assert.Equal("CityScene", StandIn.ActiveScene.name);
+            Assert.DoesNotContain("Scene/HUD/inventoryButton", Screen);
             Click("Scene/Bookmaker");
             Assert.Equal("CityScene", StandIn.ActiveScene.name);
             Click("Scene/Bookmaker");
