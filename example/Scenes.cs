@@ -4,6 +4,7 @@
  * controller with the values its scene file would give.
  */
 using System;
+using System.Collections.Generic;
 using Branovia.BitcoinDealer.App;
 using Branovia.BitcoinDealer.App.Bookmaker;
 using Branovia.BitcoinDealer.App.Computer;
@@ -276,16 +277,17 @@ namespace BitcoinDealer.Example
 
         private static void ComputerScene(GameObject scene)
         {
-            var computer = scene.AddComponent<ComputerScene>();
-            Set(computer, "_powerButtons", new[] { Child(scene, "powerButton").AddComponent<Button>() });
-            Set(computer, "_balanceObjects", new RectTransform[0]);
+            PcScreen(scene.AddComponent<ComputerScene>(), "statsButton", "exchangeButton", "purseButton", "postOrdersButton",
+                "fleaMarketButton", "bankWithdrawDialog", "gameDinosaurButton", "gameDotButton", "gameTicTacToeButton");
             var prefabs = Child(scene, "Prefabs");
             prefabs.SetActive(false);
             var dialogs = scene.GetComponent<BitcoinDialogContainer>();
-            Set(dialogs, "_statsDialogPrefab", TypedListDialog<Branovia.BitcoinDealer.App.Stats.StatsDialog>(prefabs, "_listView", typeof(Branovia.BitcoinDealer.App.Stats.StatsView)));
-            Set(dialogs, "_pcPostOrdersDialog", TypedListDialog<PcPostOrdersListDialog>(prefabs, "_ordersList", typeof(PcPostOrderListView)));
-            Set(dialogs, "_pcFleaMarketDialog", TypedListDialog<PcFleaMarketDialog>(prefabs, "_fleaMarketList",
-                typeof(PcFleaMarketListView), typeof(PcFleaMarketNewItemListView)));
+            Set(dialogs, "_statsDialogPrefab", PcDialog(TypedListDialog<Branovia.BitcoinDealer.App.Stats.StatsDialog>(prefabs, "_listView", typeof(Branovia.BitcoinDealer.App.Stats.StatsView))));
+            Set(dialogs, "_pcExchangeDialog", PcDialog(Child(prefabs, "pcExchangeDialog").AddComponent<PcExchangeDialog>().gameObject));
+            Set(dialogs, "_pcPurseDialog", PcDialog(Child(prefabs, "pcPurseDialog").AddComponent<PcPurseDialog>().gameObject));
+            Set(dialogs, "_pcPostOrdersDialog", PcDialog(TypedListDialog<PcPostOrdersListDialog>(prefabs, "_ordersList", typeof(PcPostOrderListView))));
+            Set(dialogs, "_pcFleaMarketDialog", PcDialog(TypedListDialog<PcFleaMarketDialog>(prefabs, "_fleaMarketList",
+                typeof(PcFleaMarketListView), typeof(PcFleaMarketNewItemListView))));
             Set(dialogs, "_selectInventoryDialogPrefab", TypedListDialog<Branovia.BitcoinDealer.App.Inventory.SelectInventoryDialog>(prefabs,
                 "_listView", typeof(Branovia.BitcoinDealer.App.Inventory.SelectInventoryView)));
             PostDialogs(dialogs, prefabs);
@@ -294,11 +296,43 @@ namespace BitcoinDealer.Example
             Set(bank.AddComponent<PcBankDialog>(), "_keyboard", keyboard);
             Set(bank.GetComponent<PcBankDialog>(), "_withdrawCountView", CountView(bank, "withdrawCountView", keyboard));
             Set(bank.GetComponent<PcBankDialog>(), "_depositCountView", CountView(bank, "depositCountView", keyboard));
-            Set(dialogs, "_pcBankWithdrawDialog", bank);
+            Set(dialogs, "_pcBankWithdrawDialog", PcDialog(bank));
             var exchangeCount = Child(prefabs, "PcExchangeCountDialog");
             Set(exchangeCount.AddComponent<PcExchangeCountDialog>(), "_countView", CountView(exchangeCount, "countView", NumberPad(exchangeCount)));
             Set(dialogs, "_pcExchangeCountDialog", exchangeCount);
             MiniGamePrefabs(scene);
+        }
+
+        /// <summary>The PC screen: the bounds its dialogs are dragged within, the computer's buttons (the given ones and
+        /// the power button) with the PC click, and the balances it keeps above the dialogs: the bank's money the PC
+        /// trades from and each coin's.</summary>
+        private static void PcScreen(MonoBehaviour computer, params string[] buttons)
+        {
+            var scene = computer.gameObject;
+            ((RectTransform) Child(scene, "screen").AddComponent<PcDialogMoveRestricition>().transform).sizeDelta =
+                new Vector2(ViewUtils.MaxWidth, ViewUtils.MaxHeight);
+            Set(computer, "_powerButtons", new[] { Child(scene, "powerButton").AddComponent<PcButtonSound>().GetComponent<Button>() });
+            foreach (var button in buttons)
+                Set(computer, "_" + button, Child(scene, button).AddComponent<PcButtonSound>().GetComponent<Button>());
+            var balances = new List<RectTransform> { (RectTransform) Child(scene, "bankBalance").AddComponent<BankBalanceView>().transform };
+            foreach (var currency in CurrencyItem.Cryptocurrencies)
+            {
+                var coin = Child(scene, currency.ToString());
+                coin.AddComponent<Text>();
+                Set(coin.AddComponent<CurrenycBalanceView>(), "_currency", currency);
+                balances.Add((RectTransform) coin.transform);
+            }
+            Set(computer, "_balanceObjects", balances.ToArray());
+        }
+
+        /// <summary>A PC dialog: the PC open and close sounds, and dragged as a whole within the screen's bounds.</summary>
+        private static GameObject PcDialog(GameObject dialog)
+        {
+            dialog.AddComponent<PcDialogSounds>();
+            var content = (RectTransform) dialog.transform;
+            content.sizeDelta = new Vector2(10, 8);
+            Set(dialog.AddComponent<PcDialogMove>(), "_dialogContentParent", content);
+            return dialog;
         }
 
         /// <summary>A number pad with its ten digit buttons.</summary>
@@ -410,13 +444,11 @@ namespace BitcoinDealer.Example
 
         private static void StorageComputerScene(GameObject scene)
         {
-            var computer = scene.AddComponent<StorageComputerScene>();
-            Set(computer, "_powerButtons", new[] { Child(scene, "powerButton").AddComponent<Button>() });
-            Set(computer, "_balanceObjects", new RectTransform[0]);
+            PcScreen(scene.AddComponent<StorageComputerScene>(), "statsButton", "gameDinosaurButton", "gameDotButton", "gameTicTacToeButton");
             var prefabs = Child(scene, "Prefabs");
             prefabs.SetActive(false);
             Set(scene.GetComponent<BitcoinDialogContainer>(), "_statsDialogPrefab",
-                TypedListDialog<Branovia.BitcoinDealer.App.Stats.StatsDialog>(prefabs, "_listView", typeof(Branovia.BitcoinDealer.App.Stats.StatsView)));
+                PcDialog(TypedListDialog<Branovia.BitcoinDealer.App.Stats.StatsDialog>(prefabs, "_listView", typeof(Branovia.BitcoinDealer.App.Stats.StatsView))));
             MiniGamePrefabs(scene);
         }
     }

@@ -11,6 +11,8 @@ using Branovia.BitcoinDealer.App.Post;
 using Branovia.BitcoinDealer.App.PremShop;
 using Branovia.BitcoinDealer.App.Shop;
 using Branovia.BitcoinDealer.App.Tasks;
+using Branovia.BitcoinDealer.App.View;
+using Branovia.BitcoinDealer.Library.Common;
 using UnityEngine;
 using Xunit;
 
@@ -157,7 +159,7 @@ namespace BitcoinDealer.Tests
         }
 
         [Fact]
-        public void BankTakesNoFeeWithNoCommissionAndCapsTheTutorialDeposit()
+        public void BankTakesNoFeeWithNoCommissionAndCapsTheTutorialDepositByTheTaskAndByTheCash()
         {
             Start();
             CurrencyUtils.AddMoneyCount(1000);
@@ -171,6 +173,15 @@ namespace BitcoinDealer.Tests
             Tap("acceptButton");
             Assert.Equal(694, CurrencyUtils.GetMoneyCount());
             Assert.Equal(300, CurrencyUtils.GetBankMoneyCount());
+            // Below the task's cap, the cash with its fee bounds the deposit.
+            Data.SetLong("TaskController_task_completed_", 0);
+            CurrencyUtils.AddMoneyCount(400 - 694);
+            Tap("bankWithdrawDialog");
+            Tap("depositCountView/keyboardButton");
+            Type(999);
+            Tap("acceptButton");
+            Assert.Equal(0, CurrencyUtils.GetMoneyCount());
+            Assert.Equal(692, CurrencyUtils.GetBankMoneyCount());
 
             BitcoinStaticContainer.PremFeaturesState.SetHasPurchase(PremPurchase.NoCommission, true);
             TaskUtils.SetTaskCompleted(Task.PcBankDeposit, true);
@@ -179,8 +190,8 @@ namespace BitcoinDealer.Tests
             Type(300);
             Assert.Contains("\"No fee\"", Screen);
             Tap("acceptButton");
-            Assert.Equal(994, CurrencyUtils.GetMoneyCount());
-            Assert.Equal(0, CurrencyUtils.GetBankMoneyCount());
+            Assert.Equal(300, CurrencyUtils.GetMoneyCount());
+            Assert.Equal(392, CurrencyUtils.GetBankMoneyCount());
             Assert.Empty(StandIn.Errors);
         }
 
@@ -202,6 +213,7 @@ namespace BitcoinDealer.Tests
             Tap("PcExchangeCountDialog(Clone)/acceptButton");
             long cost = CurrencyUtils.GetMoneyForCurrency(Currency.Bitcoin, buyRate, max);
             Assert.Equal(max, CurrencyUtils.GetCurrencyCount(Currency.Bitcoin));
+            Assert.Contains("Scene/Bitcoin \"" + (max / 10000.0).ToString("0.0000") + " BTC\"", Screen);
             Assert.Equal(20000 - cost, CurrencyUtils.GetBankMoneyCount());
 
             Tap("itemPrefab(Clone)[0]/sellButton");
@@ -210,6 +222,32 @@ namespace BitcoinDealer.Tests
             Tap("PcExchangeCountDialog(Clone)/acceptButton");
             Assert.Equal(max - 1000, CurrencyUtils.GetCurrencyCount(Currency.Bitcoin));
             Assert.Equal(20000 - cost + CurrencyUtils.GetMoneyForCurrency(Currency.Bitcoin, sellRate, 1000), CurrencyUtils.GetBankMoneyCount());
+            Assert.Empty(StandIn.Errors);
+        }
+
+        [Fact]
+        public void PcDialogsPlayTheirSoundsAreDraggedWithinTheScreenAndStayUnderTheBalances()
+        {
+            Start();
+            var sounds = StaticContainer.SoundPlayer.GetComponent<AudioSource>();
+            Tap("gameTicTacToeButton");
+            Assert.Equal("08_computer_click", sounds.lastOneShot.name);
+            Host.Execute("back");
+            // The button's click sounds after its dialog's open sound, so the dialog is opened as the button does.
+            UnityEngine.Object.FindObjectOfType<BitcoinDialogContainer>().ShowPcBankDialog();
+            StandIn.Step(0.1f);
+            Assert.Equal("22_pc_dialog_open", sounds.lastOneShot.name);
+            Assert.StartsWith("Scene/Monero ", Host.Show().Last());
+
+            const string bank = "Scene/PcBankDialog(Clone)";
+            var dialog = Host.Find(bank).transform;
+            Host.Drag(bank, 100);
+            Assert.Equal(100 * 2 * ViewUtils.ScreenHalfHeight / UnityEngine.Screen.height, dialog.localPosition.x, 3);
+            Host.Drag(bank, -5000);
+            Assert.Equal(-ViewUtils.MaxWidth / 2 + 5, dialog.localPosition.x, 3);
+            Tap("PcBankDialog(Clone)/closeButton");
+            StandIn.Step(1f);
+            Assert.Equal("23_pc_dialog_close", sounds.lastOneShot.name);
             Assert.Empty(StandIn.Errors);
         }
 

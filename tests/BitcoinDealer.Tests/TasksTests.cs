@@ -165,22 +165,6 @@ namespace BitcoinDealer.Tests
         }
 
         [Fact]
-        public void TheTutorialDepositIsCappedByTheCashAndItsFeeAsWellAsByTheTaskTarget()
-        {
-            Load("HomeScene");
-            CompletedUpTo(Task.PcCurrencyChanged);
-            CurrencyUtils.AddMoneyCount(400);
-            Load("Computer");
-            ClickTask();
-            ClickTask();
-            Deposit("999");
-
-            Assert.Equal(392, CurrencyUtils.GetBankMoneyCount());
-            Assert.Equal(0, CurrencyUtils.GetMoneyCount());
-            Assert.Empty(StandIn.Errors);
-        }
-
-        [Fact]
         public void TheLastTaskCompletesOnShowingAndStaysUntilDismissed()
         {
             Load("HomeScene");
