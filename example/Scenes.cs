@@ -161,9 +161,7 @@ namespace BitcoinDealer.Example
             foreach (var currency in CurrencyItem.Cryptocurrencies)
             {
                 var coin = Child(scene, currency.ToString());
-                var balance = Child(coin, "balance");
-                balance.AddComponent<Text>();
-                Set(balance.AddComponent<CurrenycBalanceView>(), "_currency", currency);
+                CoinBalance(coin, "balance", currency);
                 var farmed = Child(coin, "farmed");
                 farmed.AddComponent<Text>();
                 farmed.AddComponent<Branovia.BitcoinDealer.Library.View.LocalizedText>();
@@ -311,18 +309,23 @@ namespace BitcoinDealer.Example
             var scene = computer.gameObject;
             ((RectTransform) Child(scene, "screen").AddComponent<PcDialogMoveRestricition>().transform).sizeDelta =
                 new Vector2(ViewUtils.MaxWidth, ViewUtils.MaxHeight);
-            Set(computer, "_powerButtons", new[] { Child(scene, "powerButton").AddComponent<PcButtonSound>().GetComponent<Button>() });
+            Button PcButton(string name) => Child(scene, name).AddComponent<PcButtonSound>().GetComponent<Button>();
+            Set(computer, "_powerButtons", new[] { PcButton("powerButton") });
             foreach (var button in buttons)
-                Set(computer, "_" + button, Child(scene, button).AddComponent<PcButtonSound>().GetComponent<Button>());
+                Set(computer, "_" + button, PcButton(button));
             var balances = new List<RectTransform> { (RectTransform) Child(scene, "bankBalance").AddComponent<BankBalanceView>().transform };
             foreach (var currency in CurrencyItem.Cryptocurrencies)
-            {
-                var coin = Child(scene, currency.ToString());
-                coin.AddComponent<Text>();
-                Set(coin.AddComponent<CurrenycBalanceView>(), "_currency", currency);
-                balances.Add((RectTransform) coin.transform);
-            }
+                balances.Add(CoinBalance(scene, currency.ToString(), currency));
             Set(computer, "_balanceObjects", balances.ToArray());
+        }
+
+        /// <summary>A coin's balance text.</summary>
+        private static RectTransform CoinBalance(GameObject parent, string name, Currency currency)
+        {
+            var balance = Child(parent, name);
+            balance.AddComponent<Text>();
+            Set(balance.AddComponent<CurrenycBalanceView>(), "_currency", currency);
+            return (RectTransform) balance.transform;
         }
 
         /// <summary>A PC dialog: the PC open and close sounds, and dragged as a whole within the screen's bounds.</summary>

@@ -215,7 +215,6 @@ namespace UnityEngine
         public void CancelInvoke() { StandIn.CancelInvoke(this, null); }
 
         public void CancelInvoke(string methodName) { StandIn.CancelInvoke(this, methodName); }
-
     }
 
     public class Transform : Component
