@@ -106,6 +106,16 @@ namespace BitcoinDealer.Tests
             RunUntil(() => !BuyRates().SequenceEqual(saved));
             Assert.Equal(10000, options.GetCurrentRealRate(Currency.Bitcoin));
             AssertTier(1.01f, 1.05f, 0.95f, 1.01f);
+
+            // Coins count toward the wealth: the bank emptied, 20 BTC at $10000 keep the top tier.
+            CurrencyUtils.AddBankMoneyCount(-200000);
+            CurrencyUtils.AddCurrencyCount(Currency.Bitcoin, 200000);
+            for (int i = 0; i < 2; i++)
+            {
+                var drawn = BuyRates();
+                RunUntil(() => !BuyRates().SequenceEqual(drawn));
+                AssertTier(1.01f, 1.05f, 0.95f, 1.01f);
+            }
             Assert.Empty(StandIn.Errors);
         }
 
@@ -118,9 +128,12 @@ namespace BitcoinDealer.Tests
             string prefix = "http://127.0.0.1:" + TestSetup.FreePort() + "/";
             var service = RatesServer.Start(prefix, table);
             Environment.SetEnvironmentVariable("WEB_REQUEST_HOSTS", "min-api.cryptocompare.com=" + prefix);
+            // 20 BTC, worth more than $100000 at the old rate as at the new, put the rates in the top tier.
+            CurrencyUtils.AddCurrencyCount(Currency.Bitcoin, 200000);
             var options = Start();
             RunUntil(() => options.GetCurrentRealRate(Currency.Bitcoin) == 20000);
             service.Stop();
+            AssertTier(1.01f, 1.05f, 0.95f, 1.01f);
             Assert.Equal(new long[] { 20000, 1000, 100, 302, 180 }, Coins.Select(c => options.GetCurrentRealRate(c)));
             // Newest first; Dash did not change.
             var changes = new[] { "Monero +10 180", "Litecoin -15 100", "Ethereum +601 1000", "Bitcoin +13225 20000" };

@@ -298,8 +298,9 @@ namespace Branovia.BitcoinDealer.App
                         LoadLocalDataIfNeeded();
 
                         _prevData = _currentData;
+                        long moneyHave = GetMoneyHave();
                         _currentData = new ObusfactedData();
-                        _currentData.Setup(loadedData, GetMoneyHave());
+                        _currentData.Setup(loadedData, moneyHave);
                         SaveCurrentData();
 
                         ReadRateUpdates();
@@ -326,8 +327,9 @@ namespace Branovia.BitcoinDealer.App
             LoadLocalDataIfNeeded();
 
             _prevData = _currentData;
+            long moneyHave = GetMoneyHave();
             _currentData = new ObusfactedData();
-            _currentData.SetupNew(_prevData, GetMoneyHave());
+            _currentData.SetupNew(_prevData, moneyHave);
             SaveCurrentData();
 
             ReadRateUpdates();
