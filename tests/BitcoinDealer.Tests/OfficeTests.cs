@@ -141,6 +141,16 @@ namespace BitcoinDealer.Tests
             Click(Requests + "/closeButton");
             Click("Scene/requestsButton");
             Assert.Equal(9, data.GetOfficeRequests().Count);
+
+            // A visit four hours in brings none and keeps the refill time, so one more hour brings one.
+            Click(Requests + "/closeButton");
+            OfficeUtils.SetRequestAppendTime(OfficeUtils.GetRequestAppendTime() - 4 * Hour);
+            Click("Scene/requestsButton");
+            Click(Requests + "/closeButton");
+            Assert.Equal(9, data.GetOfficeRequests().Count);
+            OfficeUtils.SetRequestAppendTime(OfficeUtils.GetRequestAppendTime() - Hour - TimeSpan.TicksPerMinute);
+            Click("Scene/requestsButton");
+            Assert.Equal(10, data.GetOfficeRequests().Count);
         }
 
         [Fact]

@@ -254,9 +254,12 @@ namespace Branovia.BitcoinDealer.App.Office
             {
                 AddRequest(GetNewRequest(types[UnityEngine.Random.Range(0, types.Count)]));
             }
-            // The append time moves to now even when fewer requests were added, so the leftover
-            // part of an interval (2 h in the example) is not carried over.
-            SetRequestAppendTime(curTime);
+            // Once a full interval has passed, the append time moves to now even when fewer requests
+            // were added, so the leftover part of an interval (2 h in the example) is not carried over.
+            if (delta >= AppendRequestInterval)
+            {
+                SetRequestAppendTime(curTime);
+            }
         }
 
         public static long GetRequestAppendTime()
