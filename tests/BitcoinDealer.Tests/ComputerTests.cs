@@ -343,6 +343,13 @@ namespace BitcoinDealer.Tests
         public void FleaMarketListsAFreeFarmForAnHourItsPriceRisesAndTheSalePays()
         {
             Start();
+            Tap("fleaMarketButton");
+            Tap("addButton");
+            // With no farm the picker hides its list and shows the way to the shop.
+            Assert.Null(Host.Find("Scene/SelectInventoryDialog(Clone)/listParent"));
+            Assert.Contains("SelectInventoryDialog(Clone)/emptyListButton", Screen);
+            Tap("SelectInventoryDialog(Clone)/closeButton");
+            Tap("PcFleaMarketDialog(Clone)/closeButton");
             var farm = NewFarm(FarmType.Type2);
             Tap("fleaMarketButton");
             Tap("addButton");
@@ -354,6 +361,11 @@ namespace BitcoinDealer.Tests
             Assert.Equal(150, product.GetPrice());
             Assert.Contains("priceText \"$150\"", Screen);
             Assert.DoesNotContain("completeButton", Screen);
+
+            // A start time whose hash fails throws once and is reset to now with its hash.
+            product.StartTimeHash = "";
+            Assert.Throws<SystemException>(() => product.GetStartTime());
+            Assert.InRange(product.GetStartTime(), DateTime.UtcNow.Ticks - Hour, DateTime.UtcNow.Ticks);
 
             product.SetStartTime(DateTime.UtcNow.Ticks - Hour / 2);
             Data.Save(product);

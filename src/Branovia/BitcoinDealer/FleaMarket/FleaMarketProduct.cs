@@ -69,7 +69,7 @@ namespace Branovia.BitcoinDealer.FleaMarket
 
 		private void ResetStartTime()
 		{
-			StartTime = DateTime.UtcNow.Ticks;
+			SetStartTime(DateTime.UtcNow.Ticks);
 		}
 
 		/// <summary>

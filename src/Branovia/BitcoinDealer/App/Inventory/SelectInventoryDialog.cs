@@ -89,6 +89,7 @@ namespace Branovia.BitcoinDealer.App.Inventory
             _inventoryFarms = inventoryFarms;
             _selectedFarms = selectedFarms;
             _listView.SetAdapter(this);
+            UpdateEmptyState();
 
             _callback = callback;
         }
