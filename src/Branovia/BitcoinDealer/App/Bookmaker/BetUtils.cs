@@ -79,7 +79,7 @@ namespace Branovia.BitcoinDealer.App.Bookmaker
             if (duration <= 6 * TimeSpan.TicksPerHour) return 1.25f;
             if (duration <= 24 * TimeSpan.TicksPerHour) return 1.5f;
 
-            return 1 + 0.5 * ((double) duration / (2 * TimeSpan.TicksPerDay));
+            return 1 + 0.5 * ((double) duration / TimeSpan.TicksPerDay);
         }
 
         public static string GetMinutesRequestUrl(Currency currency, long time)

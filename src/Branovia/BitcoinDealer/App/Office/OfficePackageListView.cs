@@ -105,14 +105,20 @@ namespace Branovia.BitcoinDealer.App.Office
                 _timer.gameObject.SetActive(true);
                 _timer.StartCountdown(_package.StartTime, _package.GetDuration());
                 _openButton.gameObject.SetActive(false);
-                _videoButton.gameObject.SetActive(true);
+                if (_videoButton != null)
+                {
+                    _videoButton.gameObject.SetActive(true);
+                }
             }
             else
             {
                 _timer.gameObject.SetActive(false);
                 _timer.StopCountdown();
                 _openButton.gameObject.SetActive(true);
-                _videoButton.gameObject.SetActive(false);
+                if (_videoButton != null)
+                {
+                    _videoButton.gameObject.SetActive(false);
+                }
             }
         }
 

@@ -25,7 +25,7 @@ namespace Branovia.BitcoinDealer.App.MiniGames.JumpTheDot {
         }
 
         public void ResetLine () {
-            transform.position = _initPosition;
+            transform.localPosition = _initPosition;
         }
 
         public void SetActive (bool active) {
@@ -37,7 +37,7 @@ namespace Branovia.BitcoinDealer.App.MiniGames.JumpTheDot {
                 return;
             }
 
-            float newX = Mathf.Clamp (transform.position.x + xShift, _initPosition.x - (_width * 0.6f), _initPosition.x + (_width * 0.6f));
+            float newX = Mathf.Clamp (transform.localPosition.x + xShift, _initPosition.x - (_width * 0.6f), _initPosition.x + (_width * 0.6f));
             transform.localPosition = new Vector3 (newX, _initPosition.y, _initPosition.z);
         }
 
