@@ -744,11 +744,11 @@ namespace Branovia.BitcoinDealer.App.DataSaving
       return _officeOrderSlotStates.Values.ToList();
     }
 
-    public OfficePackage GetOfficeOrderSlotState(int id)
+    public OfficeOrderSlotState GetOfficeOrderSlotState(int id)
     {
-      if (_officePackages.ContainsKey(id))
+      if (_officeOrderSlotStates.ContainsKey((OfficeOrderSlot) id))
       {
-        return _officePackages[id];
+        return _officeOrderSlotStates[(OfficeOrderSlot) id];
       }
 
       return null;

@@ -347,7 +347,7 @@ namespace Branovia.BitcoinDealer.App.Farming
 
                             if (newWorkingMoneyLeft > 0)
                             {
-                                var rest = nowInWork % Duration;
+                                var rest = nowInWork % (Duration * FarmingCount);
                                 var newStartTime = (nowGameTime - rest);
 
                                 _inventoryFarm.AddTimeInWork(newStartTime - _inventoryFarm.GetStartTime());

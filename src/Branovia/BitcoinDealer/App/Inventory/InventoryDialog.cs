@@ -199,6 +199,7 @@ namespace Branovia.BitcoinDealer.App.Inventory
                         int index = _items.IndexOf(farm);
                         _items.Remove(farm);
                         _listView.OnItemRemoved(index);
+                        UpdateEmptyState();
 
                         StaticContainer.SoundPlayer.PlaySound("10_farm_change");
                     },

@@ -158,7 +158,8 @@ namespace Branovia.BitcoinDealer.App.Stats
         {
             if (_brokenFarms.Count() > 0)
             {
-                long price = _brokenFarms.Sum(InventoryUtils.GetRepairPrice);
+                var brokenFarms = _brokenFarms;
+                long price = brokenFarms.Sum(InventoryUtils.GetRepairPrice);
                 FindObjectOfType<BitcoinDialogContainer>().ShowTwoButtonsDialog(
                     "stats_dialog_repair_all_confirm_title", new object[0],
                     "stats_dialog_repair_all_confirm_message", new object[] {price},
@@ -168,7 +169,7 @@ namespace Branovia.BitcoinDealer.App.Stats
                         {
                             CurrencyUtils.AddMoneyCount(-price);
 
-                            foreach (var farm in _brokenFarms)
+                            foreach (var farm in brokenFarms)
                             {
                                 RepairFarm(farm);
                             }

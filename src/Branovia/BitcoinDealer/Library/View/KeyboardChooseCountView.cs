@@ -66,6 +66,10 @@ namespace Branovia.BitcoinDealer.Library.View
         {
             if (visible)
             {
+                if (_caretUpdateCoroutine != null)
+                {
+                    StopCoroutine(_caretUpdateCoroutine);
+                }
                 _caretUpdateCoroutine = StartCoroutine(BlinkCaret());
             }
             else

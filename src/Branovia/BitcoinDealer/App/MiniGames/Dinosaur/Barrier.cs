@@ -36,7 +36,7 @@ namespace Branovia.BitcoinDealer.App.MiniGames.Dinosaur {
 
             GetComponent<Image>().sprite = sprite;
             GetComponent<Image>().SetNativeSize();
-            _collideRect = new Rect(xLeft + spriteWidth / 2, _floorY, spriteWidth, spriteHeight);
+            _collideRect = new Rect(xLeft, _floorY, spriteWidth, spriteHeight);
             SetPositionByRect();
         }
     

@@ -67,7 +67,7 @@ namespace Branovia.BitcoinDealer.App.MiniGames.JumpTheDot {
                 _dot.FixDotPosition ();
                 EndGame ();
 
-                return false;
+                return true;
             }
         }
 
