@@ -35,7 +35,7 @@ namespace Branovia.BitcoinDealer.App.DataSaving
         
         private void ResetFarmId()
         {
-            FarmId = (int) 0;
+            FarmId = 0;
         }
         
         private void CheckValue(long value, string hash, ResetValueHandler resetValueHandler)

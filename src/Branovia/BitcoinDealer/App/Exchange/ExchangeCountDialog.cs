@@ -131,7 +131,7 @@ namespace Branovia.BitcoinDealer.App.Exchange
                 _sellCountView.Keyboard = null;
                 _buyCountView.Keyboard = _keyboard;
             }
-            ((RectTransform)(_selectedCountView.GetComponent<RectTransform>())).SetAsLastSibling();
+            _selectedCountView.GetComponent<RectTransform>().SetAsLastSibling();
             OnCountChanged(_selectedCountView.Count, _selectedCountView.Rate);
         }
 
