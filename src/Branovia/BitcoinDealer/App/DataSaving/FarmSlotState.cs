@@ -51,8 +51,6 @@ namespace Branovia.BitcoinDealer.App.DataSaving
             if (Slot < 10 && HashHelper.GetHash(GetLegacyStringForHash(value)).Equals(hash))
                 return;
             // Value is corrupted
-            var temp_v = value;
-            var temp_h = hash;
             var temp_ch = HashHelper.GetHash(GetStringForHash(value));
             
             // Reset state

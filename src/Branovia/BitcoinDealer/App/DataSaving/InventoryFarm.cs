@@ -223,8 +223,6 @@ namespace Branovia.BitcoinDealer.App.DataSaving
 				return;
 
 			// Value is corrupted
-			var temp_v = value;
-			var temp_h = hash;
 			var temp_ch = HashHelper.GetHash(GetStringForHash(value));
 			
 			// Reset state
