@@ -144,13 +144,13 @@ namespace Branovia.BitcoinDealer.App.Bookmaker
         private static long UnixTimeFromTicks(long ticks)
         {
             var ts = ticks - new DateTime(1970, 1, 1).Ticks;
-            ts /= 10000000;
+            ts /= TimeSpan.TicksPerSecond;
             return ts;
         }
 
         private static long TicksFromUnixTime(long unixTime)
         {
-            var ts = unixTime * 10000000;
+            var ts = unixTime * TimeSpan.TicksPerSecond;
             return new DateTime(1970, 1, 1).Ticks + ts;
         }
 
