@@ -903,12 +903,12 @@ namespace Branovia.BitcoinDealer.App.DataSaving
         if (changes.Count > 10)
         {
           changes = changes.GetRange(changes.Count - 10, 10);
-          var latestChange = changes[0];
-          Data.DeleteAll<RateChange>(latestChange, false, new List<Branovia.BitcoinDealer.Library.Collections.Tuple<string, object>> 
+          var oldestKeptChange = changes[0];
+          Data.DeleteAll<RateChange>(oldestKeptChange, false, new List<Branovia.BitcoinDealer.Library.Collections.Tuple<string, object>> 
           { 
             new Branovia.BitcoinDealer.Library.Collections.Tuple<string, object>("Currency", currency)
           });
-          rateChanges.RemoveAll(change => (change.Currency == currency) && (change.Time < latestChange.Time));
+          rateChanges.RemoveAll(change => (change.Currency == currency) && (change.Time < oldestKeptChange.Time));
         }
       }
 
