@@ -51,12 +51,12 @@ namespace Branovia.BitcoinDealer.App.Inventory
         {
             List<int> activeFarmIds = new List<int>();
             Location location = FindObjectOfType<BitcoinCommonScene>().Location;
-            var _slotStates = BitcoinStaticContainer.BitcoinDataHelper.GetSlotStates();
+            var slotStates = BitcoinStaticContainer.BitcoinDataHelper.GetSlotStates();
 
             var sortedFarms = InventoryUtils.GetInventoryFarms()
                 .Where(farm =>
                 {
-                    foreach (FarmSlotState state in _slotStates)
+                    foreach (FarmSlotState state in slotStates)
                     {
                         if (state.GetFarmId() == farm.Id)
                         {
