@@ -10,7 +10,7 @@ namespace Branovia.BitcoinDealer.App.Shop
     {
         public delegate void BuyClickedHandler(ShopConfirmDialog dialog, FarmShopItem farmShopItem);
 
-        public delegate void PremBuyClickedHandler(ShopConfirmDialog view, PremPurchaseItem prempurchaseitem);
+        public delegate void PremBuyClickedHandler(ShopConfirmDialog dialog, PremPurchaseItem premPurchaseItem);
         
         private FarmShopItem _item;
 

@@ -9,7 +9,7 @@ namespace Branovia.BitcoinDealer.App.Shop
 {
     public class ShopItemView : MonoBehaviour, ListView.IListAdapter
     {
-        public delegate void BuyClickedHandler(ShopItemView shopDialog, FarmShopItem farmShopItem);
+        public delegate void BuyClickedHandler(ShopItemView view, FarmShopItem farmShopItem);
 
         [SerializeField] private Image _iconImage;
         [SerializeField] private LocalizedText _nameText;
