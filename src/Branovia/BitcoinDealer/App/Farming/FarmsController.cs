@@ -55,7 +55,7 @@ namespace Branovia.BitcoinDealer.App.Farming
             _viewsController = null;
         }
 
-        private void OnSceneLoaded(Scene scene, LoadSceneMode arg1)
+        private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
         {
             _viewsController = FindObjectOfType<FarmViewsController>();
             UpdateFarmViews();
