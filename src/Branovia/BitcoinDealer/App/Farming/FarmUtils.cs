@@ -157,7 +157,7 @@ namespace Branovia.BitcoinDealer.App.Farming
         
         public static bool IsHome(int slot)
         {
-            return slot <= 9;
+            return slot <= HomeFarmsCount;
         }
     }
 }

@@ -158,7 +158,7 @@ namespace Branovia.BitcoinDealer.App.Farming
         public void SetFarm(int slot, InventoryFarm farm, Currency currency)
         {
             if (_viewsDict.ContainsKey(slot)) {
-                int number = (slot <= 9) ? slot : (slot - 9);
+                int number = (slot <= FarmUtils.HomeFarmsCount) ? slot : (slot - FarmUtils.HomeFarmsCount);
                 _viewsDict[slot].Setup(_samplesContainer, number, farm);
                 _viewsDict[slot].SetCurrency(_currencySpritesContainer, currency);
             }

@@ -69,7 +69,7 @@ namespace Branovia.BitcoinDealer.App.Inventory
                 {
                     if (state.GetFarmId() == farm.Id)
                     {
-                        if ((location == Location.Home && state.Slot <= 9) || (location == Location.Storage && state.Slot > 9))
+                        if ((location == Location.Home && state.Slot <= FarmUtils.HomeFarmsCount) || (location == Location.Storage && state.Slot > FarmUtils.HomeFarmsCount))
                         {
                             activeFarmIds.Add(farm.Id);
                             return true;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Branovia.BitcoinDealer.App.Currencies;
 using Branovia.BitcoinDealer.App.DataSaving;
+using Branovia.BitcoinDealer.App.Farming;
 using Branovia.BitcoinDealer.App.Map;
 using Branovia.BitcoinDealer.App.Shop;
 using Branovia.BitcoinDealer.Library.Dialogs;
@@ -60,7 +61,7 @@ namespace Branovia.BitcoinDealer.App.Inventory
                     {
                         if (state.GetFarmId() == farm.Id)
                         {
-                            if ((location == Location.Home && state.Slot <= 9) || (location == Location.Storage && state.Slot > 9))
+                            if ((location == Location.Home && state.Slot <= FarmUtils.HomeFarmsCount) || (location == Location.Storage && state.Slot > FarmUtils.HomeFarmsCount))
                             {
                                 activeFarmIds.Add(farm.Id);
                                 return true;

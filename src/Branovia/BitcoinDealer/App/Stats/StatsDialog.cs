@@ -69,7 +69,7 @@ namespace Branovia.BitcoinDealer.App.Stats
             foreach (var slotState in slotStates)
             {
                 if (slotState.FarmId > 0 && slotState.Slot > 0 &&
-                    ((type == Type.Home && slotState.Slot <= 9) || (type == Type.Storage && slotState.Slot > 9)))
+                    ((type == Type.Home && slotState.Slot <= FarmUtils.HomeFarmsCount) || (type == Type.Storage && slotState.Slot > FarmUtils.HomeFarmsCount)))
                 {
                     _slotFarms.Add(new Tuple<int, InventoryFarm>(slotState.Slot,
                         allFarms.First(farm => farm.Id == slotState.FarmId)));
@@ -104,7 +104,7 @@ namespace Branovia.BitcoinDealer.App.Stats
             statsView.SetupSprites(_farmSpritesContainer, _currencySpritesContainer);
             var item = _slotFarms[position];
             var slot = item.Item1;
-            statsView.SetupData(slot <= 9 ? slot : slot - 9, item.Item2, this);
+            statsView.SetupData(slot <= FarmUtils.HomeFarmsCount ? slot : slot - FarmUtils.HomeFarmsCount, item.Item2, this);
         }
 
         public void OnOnClicked(StatsView statsView, InventoryFarm farm)
