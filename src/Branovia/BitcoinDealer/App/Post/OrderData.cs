@@ -49,9 +49,9 @@ namespace Branovia.BitcoinDealer.App.Post
         /// <summary>
         /// The argument is stored as the price.
         /// </summary>
-        public void SetPrice(long time)
+        public void SetPrice(long price)
         {
-            Price = time;
+            Price = price;
             PriceHash = HashHelper.GetHash(GetStringForHash(Price));
         }
 
