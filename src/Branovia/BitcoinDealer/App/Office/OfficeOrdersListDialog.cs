@@ -47,7 +47,7 @@ namespace Branovia.BitcoinDealer.App.Office
 		{
 			_data = new List<object>();
 			// Packages come before orders; view type 0 is an order row and 1 is a package row.
-			_data.AddRange(OfficeUtils.GetPackages().OrderBy(ood => ood.FarmType));
+			_data.AddRange(OfficeUtils.GetPackages().OrderBy(op => op.FarmType));
 			_data.AddRange(OfficeUtils.GetOrderDatas().OrderBy(ood => ood.FarmType));
 			_slotStates = OfficeUtils.GetOrderSlotStates();
 		}
@@ -137,11 +137,11 @@ namespace Branovia.BitcoinDealer.App.Office
 
 		void OnOpenClicked(OfficePackageListView view, OfficePackage package)
 		{
-			var startTime = System.DateTime.UtcNow.Ticks;
-			Debug.Log("[OPLD] OnOpenClicked : " + package.GetStartTime() + "; " + package.GetDuration() + "; " + startTime);
+			var curTime = System.DateTime.UtcNow.Ticks;
+			Debug.Log("[OPLD] OnOpenClicked : " + package.GetStartTime() + "; " + package.GetDuration() + "; " + curTime);
 			// Times are UtcNow ticks; the package opens only once start plus duration has passed,
 			// otherwise the click does nothing.
-			if (package.GetStartTime() + package.GetDuration() <= startTime)
+			if (package.GetStartTime() + package.GetDuration() <= curTime)
 			{
 				OfficeUtils.RemovePackage(package);
 
