@@ -13,7 +13,7 @@ namespace Branovia.BitcoinDealer.App.Post
     public static class PostUtils
     {
         private const string OrderAppendTime = "PostUtils_orders_append_time";
-        private const long AppendOrderFarmInterval = (long)2 * TimeSpan.TicksPerHour;
+        private const long AppendOrderFarmInterval = 2 * TimeSpan.TicksPerHour;
         private const int MaxOrdersCount = 10;
         
         public static void AddOrderData(OrderData data)
