@@ -49,8 +49,7 @@ namespace Branovia.BitcoinDealer.App.Office
 
         public static List<OfficeOrderData> GetOrderDatas()
         {
-            var data = BitcoinStaticContainer.BitcoinDataHelper.GetOfficeOrderDatas();
-            return data;
+            return BitcoinStaticContainer.BitcoinDataHelper.GetOfficeOrderDatas();
         }
 
         public static OfficeOrderData GetNewOrderData(FarmType farmType)
