@@ -309,8 +309,8 @@ namespace Branovia.BitcoinDealer.App.Tasks
                         },
                         _onMoneyDeposited = (TaskView view, long c, ITaskCallback callback) =>
                         {
-                            long bankMonyCount = BitcoinStaticContainer.BitcoinDataHelper.AppendLong("TaskController_task_completed_", c);
-                            if (bankMonyCount >= 1000)
+                            long bankMonyCount = BitcoinStaticContainer.BitcoinDataHelper.AppendLong(TaskUtils.DepositTaskValuePref, c);
+                            if (bankMonyCount >= TaskUtils.DepositTaskTargetValue)
                             {
                                 SetTasksCompletedAndNotify<PcBankDialog>(callback,
                                     Task.PcOpenBank, Task.PcBankInfo, Task.PcBankDeposit);
