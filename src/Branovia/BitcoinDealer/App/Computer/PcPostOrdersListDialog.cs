@@ -58,7 +58,7 @@ namespace Branovia.BitcoinDealer.App.Computer
 				FindObjectOfType<BitcoinDialogContainer>()
 					.ShowTwoButtonsDialog("OrdersPcList_confirm_title", "OrdersPcList_confirm_message", () =>
 					{
-						if (price == 0 || orderData.GetFarmType() == 0)
+						if (price == 0 || orderData.GetFarmType() == Farming.FarmType.None)
 						{
 							return;
 						}
