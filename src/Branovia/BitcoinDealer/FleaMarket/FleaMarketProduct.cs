@@ -82,7 +82,7 @@ namespace Branovia.BitcoinDealer.FleaMarket
 
 		public long GetDuration()
 		{
-			CheckValue(Duration, DurationHash, ResetDurationReduce);
+			CheckValue(Duration, DurationHash, ResetDuration);
 			return Duration;
 		}
 
@@ -95,7 +95,7 @@ namespace Branovia.BitcoinDealer.FleaMarket
 		/// <summary>
 		/// A corrupted duration becomes zero, which CheckValue accepts on later reads.
 		/// </summary>
-		private void ResetDurationReduce()
+		private void ResetDuration()
 		{
 			Duration = 0;
 		}
