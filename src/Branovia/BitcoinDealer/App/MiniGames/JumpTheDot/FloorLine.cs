@@ -45,9 +45,9 @@ namespace Branovia.BitcoinDealer.App.MiniGames.JumpTheDot {
             for (int i = 0; i < _floorLineItems.Count; i++) {
                 FloorLineItem lineItem = _floorLineItems [i];
 
-                float cH = lineItem.transform.position.x;
-                float minX = cH - (lineItem.Width / 2) - (i == 0 ? dotRadius * 0.6f : 0);
-                float maxX = cH + (lineItem.Width / 2) + (i == (_floorLineItems.Count -1) ? dotRadius * 0.6f : 0);
+                float centerX = lineItem.transform.position.x;
+                float minX = centerX - (lineItem.Width / 2) - (i == 0 ? dotRadius * 0.6f : 0);
+                float maxX = centerX + (lineItem.Width / 2) + (i == (_floorLineItems.Count -1) ? dotRadius * 0.6f : 0);
 
                 if (minX <= x && maxX >= x) {
                     return lineItem.Color;
