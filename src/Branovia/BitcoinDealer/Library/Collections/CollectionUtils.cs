@@ -13,11 +13,11 @@ namespace Branovia.BitcoinDealer.Library.Collections
 		/// </summary>
 		public static List<T> TakeLast<T>(this List<T> list, int count)
 		{
-			var l = new List<T>();
+			var result = new List<T>();
 			for (int i = list.Count - 1, c = count; i >= 0 && c > 0; i--, c--) {
-				l.Insert(0, list[i]);
+				result.Insert(0, list[i]);
 			}
-			return l;
+			return result;
 		}
 	}
 }
