@@ -42,7 +42,7 @@ namespace Branovia.BitcoinDealer.App.Post
             _emptyListButton.onClick.AddListener(() =>
             {
                 Debug.Log($"[PLD] _emptyListButton.onClick : ");
-                StaticContainer.SceneData.AddObject(Computer.ComputerScene.ShowPostDialogDataKey, true);
+                StaticContainer.SceneData.AddObject("ComputerScene_shop_post", true);
                 
                 FindObjectOfType<BitcoinCommonScene>().ChangeLocation(Location.Comp);
             });

@@ -309,7 +309,7 @@ namespace Branovia.BitcoinDealer.App.Tasks
                         },
                         _onMoneyDeposited = (TaskView view, long c, ITaskCallback callback) =>
                         {
-                            long bankMonyCount = BitcoinStaticContainer.BitcoinDataHelper.AppendLong(TaskUtils.DepositTaskValuePref, c);
+                            long bankMonyCount = BitcoinStaticContainer.BitcoinDataHelper.AppendLong("TaskController_task_completed_", c);
                             if (bankMonyCount >= TaskUtils.DepositTaskTargetValue)
                             {
                                 SetTasksCompletedAndNotify<PcBankDialog>(callback,
