@@ -44,7 +44,7 @@ namespace Branovia.BitcoinDealer.FleaMarket
 		// 1h
 		public static long GetDuration(InventoryFarm farm)
 		{
-			return 36000000000; // 3600 * 1000 ms * 10000 ticks
+			return TimeSpan.TicksPerHour;
 		}
 	}
 }

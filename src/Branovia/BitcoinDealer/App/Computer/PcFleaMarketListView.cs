@@ -71,7 +71,7 @@ namespace Branovia.BitcoinDealer.App.Computer
 
 		private void Update()
 		{
-			_lastUpTime += (long)(Time.deltaTime * 10000000);
+			_lastUpTime += (long)(Time.deltaTime * System.TimeSpan.TicksPerSecond);
 
 			if (_lastUpTime > _minUpdateInterval)
 			{
