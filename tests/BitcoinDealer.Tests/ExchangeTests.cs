@@ -130,7 +130,7 @@ namespace BitcoinDealer.Tests
             Environment.SetEnvironmentVariable("WEB_REQUEST_HOSTS", "min-api.cryptocompare.com=" + prefix);
             // 20 BTC, worth more than $100000 at the old rate as at the new, put the rates in the top tier.
             CurrencyUtils.AddCurrencyCount(Currency.Bitcoin, 200000);
-            var options = Start();
+            var options = Restart();
             RunUntil(() => options.GetCurrentRealRate(Currency.Bitcoin) == 20000);
             service.Stop();
             AssertTier(1.01f, 1.05f, 0.95f, 1.01f);

@@ -231,6 +231,7 @@ namespace BitcoinDealer.Tests
             Assert.Contains(Menu + "/localeText \"ru\"", screen);
             Assert.Contains("Scene/Shelf/Bot2/priceText \"1500 $\"", screen);
 
+            Application.Quit();
             StartShop();
             Click("Scene/HUD/menuButton");
             Assert.False(UnityEngine.Object.FindObjectOfType<SpriteSwapToggleButton>().IsChecked);
